@@ -8,8 +8,6 @@ using System.Threading;
 using Galvirel;
 using Galvirel.Applications.PowerBlog;
 using Galvirel.Applications.PowerBlog.BlogObjects;
-using Galvirel.Applications.PowerBlog.Extensions;
-using Galvirel.Applications.PowerBlog.PersonalClient2.BlogStorage;
 
 using Crownwood.Magic.Controls;
 using Magic = Crownwood.Magic.Controls;

@@ -11,27 +11,19 @@ using System.Xml;
 using System.Web.Services.Protocols;
 using System.Web.Services.Description ;
 
-using Galvirel.Applications.Util.Web;
-using Galvirel.Applications.Util.Menuing;
-using Galvirel.Applications.UI.Dialogs;
-using Galvirel.Applications.Util.Win32;
 
 // namespaces for demo and personal client
-using CommonUtil;
 
-using Galvirel.Applications.PowerBlog.PersonalClient2.Dialogs;
 using Galvirel.Applications.PowerBlog.PersonalClient2;
 
 // namespaces for demo and personal client
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 using Galvirel.Applications.PowerBlog.Controls;
 
 using mshtml;
-using Interop.SHDocVw;
-using DHTMLLibrary;
-using MagicLibrary;
+using Crownwood.Magic.Menus;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
 {
@@ -77,11 +69,11 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		/// </summary>
 		private void ConfigToolbar()
 		{
-			// Captions come from each button's tooltip. Sizing must follow this because it checks
-			// whether any button has text.
+			// Captions come from each button's tooltip when they are shown. Sizing must follow this
+			// because it checks whether any button has text.
 			MainToolbar.ImageList = Images16;
 			for(int i=0; i < MainToolbar.Buttons.Count; i++)
-				MainToolbar.Buttons[i].Text = MainToolbar.Buttons[i].ToolTipText;
+				MainToolbar.Buttons[i].Text = App.UserViewSettings.DisplayMainToolbarCaptions ? MainToolbar.Buttons[i].ToolTipText : "";
 			SizeMainToolbar();
 		}
 
@@ -334,6 +326,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			XmlDocument xmlMenuDef = (XmlDocument) App.GetEmbeddedResource("Resources/MainMenu.xml");
 			MagicMenuLoader.LoadMenu(this, Images16, MainMenu.MenuCommands, xmlMenuDef.SelectSingleNode("/menu"));
+			MainMenu.Selected += new CommandHandler(MainMenu_Selected);
 
 			MenuCommand cmdMenu;
 
@@ -812,7 +805,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				// EditorWindows list.
 				for(int i=App.EditorWindows.Count-1; i >= 0; i--)
 					if(App.EditorWindows[i].Article != null && App.EditorWindows[i].Article.OwnerBlog == blog)
-						((EditorWindow)App.EditorWindows[i]).Close();
+						((ArticleEditor)App.EditorWindows[i]).Close();
 			}
 		}
 

@@ -5,11 +5,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml;
-using PBGrid6;
 using Crownwood.Magic;
 using Crownwood.Magic.Common;
 using Crownwood.Magic.Controls;
-using Crownwood.Magic.Docking;
 using Crownwood.Magic.Menus;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using LogLevel = Galvirel.Applications.PowerBlog.BlogObjects.Util.LogLevel;
@@ -402,6 +400,11 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		public void Log(string Text)
 		{
 			Log(Text, LogLevel.Normal, LogEventSeverity.None);
+		}
+
+		public void Log(Exception e)
+		{
+			Log(e.Message + "\r\n" + e.StackTrace, LogLevel.Debug, LogEventSeverity.Exception);
 		}
 
 		private void txtLog_Enter(object sender, System.EventArgs e)

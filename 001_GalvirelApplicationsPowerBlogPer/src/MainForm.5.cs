@@ -3,15 +3,12 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Xml;
 using Crownwood.Magic.Controls;
-using Crownwood.Magic.Docking;
 using Crownwood.Magic.Menus;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
 using Galvirel.Applications.PowerBlog.Controls;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
-using Galvirel.Applications.PowerBlog.BlogObjects.Internet;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using Galvirel.Applications.PowerBlog.BlogObjects.Publishing.Tasks;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
 {

@@ -1,4 +1,3 @@
-using CommonUtil;
 using System;
 using System.Drawing;
 using System.Collections;
@@ -13,18 +12,9 @@ using Galvirel.Applications.PowerBlog.Controls;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
-using Galvirel.Applications.PowerBlog.BlogObjects.Network;
-using Galvirel.Applications.PowerBlog.BlogObjects.Blogger;
 using Galvirel.Applications.PowerBlog.BlogObjects.Rss;
-using Galvirel.Applications.PowerBlog.BlogObjects.Markup;
-using Galvirel.Applications.PowerBlog.BlogObjects.Network.Security;
 using Galvirel.Applications.PowerBlog.BlogObjects.Nntp;
-using Galvirel.Applications.PowerBlog.BlogObjects.Petidomo;
-using Galvirel.Applications.PowerBlog.BlogObjects.Scripting;
 
-using BlogFindDlg=Galvirel.Applications.PowerBlog.PersonalClient2.UI.BlogFindDlg;
-using SpellCheckDlg=Galvirel.Applications.PowerBlog.PersonalClient2.UI.SpellCheckDlg;
-using MessageDialog=Galvirel.Applications.PowerBlog.PersonalClient2.UI.MessageDialog;
 using WebBrowser=Galvirel.Applications.PowerBlog.Controls.WebBrowser;
 using LogLevel=Galvirel.Applications.PowerBlog.BlogObjects.Util.LogLevel;
 using LogEventSeverity=Galvirel.Applications.PowerBlog.BlogObjects.Util.LogEventSeverity;

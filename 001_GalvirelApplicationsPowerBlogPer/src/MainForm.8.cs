@@ -13,12 +13,7 @@ using mshtml;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using Galvirel.Applications.PowerBlog.BlogObjects.Enums;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
-using Galvirel.Applications.PowerBlog.BlogObjects.Extensions;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util.ImportExport;
-using Galvirel.Applications.PowerBlog.BlogObjects.Designer;
-using Galvirel.Applications.PowerBlog.BlogObjects.Converters;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 using Galvirel.Applications.PowerBlog.Controls;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2

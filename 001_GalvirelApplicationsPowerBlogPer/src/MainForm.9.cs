@@ -4,22 +4,14 @@ using System.Drawing;
 using System.Web;
 using System.Windows.Forms;
 
-using Galvirel.Applications.PowerBlog.Blogging;
 using Galvirel.Applications.PowerBlog.BlogObjects;
-using Galvirel.Applications.PowerBlog.BlogObjects.Management;
-using Galvirel.Applications.PowerBlog.BlogObjects.Importing;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
-using Galvirel.Applications.PowerBlog.BlogObjects.PostingServices;
-using Galvirel.Applications.PowerBlog.PersonalClient2.OptionsDialog;
-using Galvirel.Applications.PowerBlog.PersonalClient2.Dialogs;
-using Galvirel.Applications.PowerBlog.PersonalClient2.Wizards;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 using Galvirel.Applications.PowerBlog.Controls;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
 {
 	using Crownwood.Magic.Menus;
-	using Crownwood.Magic.Docking;
 	public partial class MainForm : Form
 	{
 		#region Event Handlers

@@ -10,21 +10,13 @@ using System.Threading;
 using System.Web;
 using System.Drawing.Imaging;
 using Microsoft.VisualBasic;
-using Galvirel.Applications.PowerBlog.BlogObjects.Client;
-using Galvirel.Applications.PowerBlog.BlogObjects.NNTP;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
-using Galvirel.Applications.PowerBlog.BlogObjects.XML.RSS;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util.Serialization;
-using Galvirel.Applications.PowerBlog.BlogObjects.Client.ExtensionInterfaces;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
 using Crownwood.Magic.Collections;
 using Crownwood.Magic.Controls;
-using Crownwood.Magic.Docking;
 using Crownwood.Magic.Menus;
 using Microsoft.Win32;
-using BlogPublisher = Galvirel.Applications.PowerBlog.BlogObjects.Publishing.BlogPublisher;
-using PublishEventArgs = Galvirel.Applications.PowerBlog.BlogObjects.Publishing.PublishEventArgs;
 using StatusUpdateEventArgs = Galvirel.Applications.PowerBlog.BlogObjects.Publishing.StatusUpdateEventArgs;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
@@ -135,8 +127,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		#region Status Properties & Methods
 		private string RealStatusText = "";
 
-		public StatusType CurrentStatus { get { return stCurrentStatus; }}
-		private StatusType stCurrentStatus = StatusType.Idle;
 		private StatusType stPreviousStatus0 = StatusType.Idle;
 		private StatusType stPreviousStatus1 = StatusType.Idle;
 		private StatusType stPreviousStatus2 = StatusType.Idle;

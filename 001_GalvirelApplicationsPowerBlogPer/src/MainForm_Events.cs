@@ -6,9 +6,7 @@ using System.Reflection;
 using Crownwood.Magic.Controls;
 using Crownwood.Magic.Menus;
 using Galvirel.Applications.PowerBlog.BlogObjects;
-using Galvirel.Applications.PowerBlog.BlogObjects.SomewhatIrregularEventArgs;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using Galvirel.Applications.PowerBlog.BlogObjects.CustomExceptions;
 using Galvirel.Applications.PowerBlog.Controls;
 
 

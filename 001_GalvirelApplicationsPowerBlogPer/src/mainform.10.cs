@@ -1,7 +1,7 @@
 using Galvirel.Applications.PowerBlog.Controls;
 using Galvirel.Applications.PowerBlog.BlogObjects;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
-using Galvirel.Applications.PowerBlog.BlogObjects.Util;
+using static Galvirel.Applications.PowerBlog.BlogObjects.Util;
 using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
 using Crownwood.Magic.Menus;
 using System;
@@ -611,7 +611,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		private delegate void __SetProgress_Delegate(short p);
 		private delegate void __SetStatusText_Delegate(string t);
 		public delegate void __SetTempStatusText_Delegate(string text);
-		private delegate void __UpdateArticle_Delegate(Article art);
 		#endregion
 	}
 }
