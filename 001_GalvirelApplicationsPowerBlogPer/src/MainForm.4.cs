@@ -373,6 +373,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                 // stays current if the process ends abruptly.
                 if (LogFileWriter == null)
                 {
+                    if (LogFile == null) LogFile = File.Open(App.AppDir + @"\PowerBlog.log", FileMode.Create, FileAccess.Write);
                     LogFileWriter = new StreamWriter(LogFile);
                     LogFileWriter.WriteLine(Application.ProductName + " " + Application.ProductVersion + " Log File created on " + System.DateTime.Now.ToString());
                     LogFileWriter.WriteLine("_____________________________________________________________________\r\n");
