@@ -441,7 +441,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			string msg = "Synchronizing " + e.Drop.OwnerBlog.Name;
 			// Invoke runs the delegate on the form's UI thread and waits for it. The handlers here
 			// may be raised from publishing or sync work outside that thread.
-			this.Invoke(Log_Delegate, msg);
+			Log(msg);
 			this.Invoke(SetTempStatusText_Delegate, msg);
 		}
 
@@ -452,7 +452,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		private void Rss_SynchronizeStopped(object sender, Drop.DropEventArgs e)
 		{
 			string msg = "Synchronization ended for " + e.Drop.OwnerBlog.Name;
-			this.Invoke(Log_Delegate, msg);
+			Log(msg);
 			this.Invoke(SetTempStatusText_Delegate, msg);
 		}
 
@@ -609,16 +609,16 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if (e.Progress>0)
 			{
 				if (drop != null)
-					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with drop "+drop.Name+" progress ("+e.Progress+"%): "+e.Status);
+					Log("Blog "+((Blog)sender).Name+" synchronization with drop "+drop.Name+" progress ("+e.Progress+"%): "+e.Status);
 				else
-					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with a drop progress ("+e.Progress+"%): "+e.Status);
+					Log("Blog "+((Blog)sender).Name+" synchronization with a drop progress ("+e.Progress+"%): "+e.Status);
 			}
 			else
 			{
 				if (drop != null)
-					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with drop "+drop.Name+" progress: "+e.Status);
+					Log("Blog "+((Blog)sender).Name+" synchronization with drop "+drop.Name+" progress: "+e.Status);
 				else
-					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with a drop progress: "+e.Status);
+					Log("Blog "+((Blog)sender).Name+" synchronization with a drop progress: "+e.Status);
 			}
 		}
 
