@@ -339,6 +339,7 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Publishing
 			catch (Exception e)
 			{
 				Log("Synchronization failed: " + e.Message, LogLevel.Basic, LogEventSeverity.Error);
+				OnProgress("Synchronization failed: " + e.Message, -1);
 			}
 			progressEvent = null;
 			if (SynchronizeStopped != null)
