@@ -229,12 +229,11 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
         m_BlogTreeUpdateHandler(this, new System.EventArgs());
       }
 
-      // Sets each top-level node's text to the plain blog name, which replaces any " [file]"
-      // suffix that ResetBlogNodeText added. A node whose blog can't be resolved makes b null
-      // here.
+      // Sets each top-level node's text to the blog name with its " [file]" suffix. A node whose
+      // blog can't be resolved makes b null here.
       for (int i = 0; i < this.Nodes.Count; i++) {
         BlogObjects.Blog b = BlogFromNode(this.Nodes[i]);
-        this.Nodes[i].Text = b.Name;
+        ResetBlogNodeText(this.Nodes[i], b, b.Name);
       }
     }
 
@@ -632,13 +631,13 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
       }
     }
     /// <summary>
-    /// Appends the file name after the last backslash when the source file exists. For example,
+    /// Appends the file name after the last separator when the source file exists. For example,
     /// "C:\b\my.blog" named "News" shows "News [my.blog]". An empty SourceFile or a missing file
     /// shows the bare name.
     /// </summary>
     private void ResetBlogNodeText(System.Windows.Forms.TreeNode node, Galvirel.Applications.PowerBlog.BlogObjects.Blog blog, string blogName) {
       if (blog.SourceFile != "" && System.IO.File.Exists(blog.SourceFile)) {
-        node.Text = blogName + " [" + blog.SourceFile.Substring(blog.SourceFile.LastIndexOf(@"\") + 1) + "]";
+        node.Text = blogName + " [" + MiscUtil.GetFileName(blog.SourceFile) + "]";
       } else {
         node.Text = blogName;
       }

@@ -170,7 +170,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						if (cbb.Blog == LoadedBlogs[x])
 						{
 							CloseDocListPage(i);
-							i = DocList.TabPages.Count; // exit FOR
+							i--; // the next page has moved into slot i
 							break; // exit FOR
 						}
 				}

@@ -187,7 +187,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					{
 						// Anything before the first "<blog" is dropped. If the text has no
 						// "<blog", Substring throws, the empty catch swallows it, and blog stays
-						// null.
+						// null, which fails the load below.
 						x = x.Substring(x.IndexOf("<blog"), x.Length - x.IndexOf("<blog"));
 						XmlDocument doc = new XmlDocument();
 						// With no resolver, the document fetches no external DTDs or entities
@@ -202,6 +202,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					}
 				}
 				catch {}
+				if (blog == null) throw new FileNotFoundException("File " + blogFile + " doesn't exist!");
 			}
 
 			return LoadBlog(blog);
@@ -239,6 +240,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			Blog blog = ((Blog)sender);
 			Log("Blog \"" + blog.Name + "\" (" + blog.Id + ") saved to " + e.Description + ".", LogLevel.Normal);
+			BlogTree.ResetBlogNodeText(blog, blog.Name);
 		}
 
 		public Blog OpenBlog(string blogFile)

@@ -128,7 +128,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				mc = this.MenuCmdByName("Blog","View In External Browser");
 				mc.Enabled = vvi;
 				mc = this.MenuCmdByName("Blog","Enabled");
-				mc.Enabled = currentBlog.PublishEnabled;
+				mc.Checked = currentBlog.PublishEnabled;
 				mc = this.MenuCmdByName("Blog","Primary");
 				mc.Checked = (currentBlog == BlogTree.PrimaryBlog );
 			}

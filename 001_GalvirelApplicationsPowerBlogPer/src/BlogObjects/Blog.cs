@@ -199,7 +199,7 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects
 			doc.Load(path);
 			Init(doc);
 			sourceFile = path;
-			Log("Blog \"" + Name + "\" (" + Id + ") loaded from " + path + ".", "Load", LogLevel.Detailed, LogEventSeverity.Information);
+			Log("Blog \"" + Name + "\" (" + Id + ") loaded from " + path, "Load", LogLevel.Detailed, LogEventSeverity.Information);
 		}
 
 		/// <summary>
