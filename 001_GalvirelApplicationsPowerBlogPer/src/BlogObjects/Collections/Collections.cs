@@ -81,6 +81,11 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Collections
 	/// </summary>
 	public class ArticleList : CollectionBase
 	{
+		/// <summary>
+		/// An article joined or left the list, raised on the thread that changed it.
+		/// </summary>
+		public event Article.ArticleEventHandler ArticleListChanged;
+
 		public Article this[int index] { get { return (Article)List[index]; } }
 
 		public Article this[string id]
@@ -107,6 +112,22 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Collections
 		internal bool Contains(Article article)
 		{
 			return List.Contains(article);
+		}
+
+		protected override void OnInsertComplete(int index, object value)
+		{
+			OnChanged((Article)value);
+		}
+
+		protected override void OnRemoveComplete(int index, object value)
+		{
+			OnChanged((Article)value);
+		}
+
+		private void OnChanged(Article article)
+		{
+			if (ArticleListChanged != null)
+				ArticleListChanged(this, new Article.ArticleEventArgs(article));
 		}
 	}
 
