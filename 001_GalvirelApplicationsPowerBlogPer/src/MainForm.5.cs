@@ -236,7 +236,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			Uri _tempUri = new Uri("news://news.example/blog.discussion");
 			try
 			{
-				_tempUri = new Uri(url);
+				_tempUri = new Uri(url.Replace("news:", "nntp:"));
 				string _tempHost = _tempUri.Host;
 				int _tempPort = _tempUri.Port;
 				string _tempPath = _tempUri.AbsolutePath.Replace("/","");

@@ -393,7 +393,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			Blog nntpBlog = new Blog();
 			// The name is the URL path with its slashes removed, so a path of /comp.lang.csharp
 			// gives comp.lang.csharp.
-			nntpBlog.Name = new Uri(url).AbsolutePath.Replace("/","");
+			nntpBlog.Name = new Uri(url.Replace("news:", "nntp:")).AbsolutePath.Replace("/","");
 			int matchingBlog = -1;
 			// An existing subscription matches on the stripped path alone; the host is ignored.
 			for (int i=0; i<NntpBlogs.Count; i++)
@@ -402,7 +402,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				{
 					if (NntpBlogs[i].Drops[j].Type == "NntpSubscription")
 					{
-						string nextUrl = new Uri(NntpBlogs[i].Drops[j].Url).AbsolutePath.Replace("/","");
+						string nextUrl = new Uri(NntpBlogs[i].Drops[j].Url.Replace("news:", "nntp:")).AbsolutePath.Replace("/","");
 						if (nextUrl == nntpBlog.Name) 
 						{
 							matchingBlog = i;
@@ -413,8 +413,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				if (matchingBlog > -1) break;
 			}
 			
-			// A match is displayed here, and the code below runs regardless of it.
-			if (matchingBlog > -1) OpenBlog(NntpBlogs[matchingBlog], true, true);
+			// A match is displayed here instead of subscribing again.
+			if (matchingBlog > -1) return OpenBlog(NntpBlogs[matchingBlog], true, true);
 
 			Drop nntpDrop = nntpBlog.CreateDrop("NntpSubscription");
 			nntpDrop.Url = url;

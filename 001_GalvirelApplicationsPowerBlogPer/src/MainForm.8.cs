@@ -609,16 +609,16 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if (e.Progress>0)
 			{
 				if (drop != null)
-					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with drop "+drop.Name+" progress ("+e.Progress+"%): "+e.Status);
+					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with drop "+drop.Name+" progress ("+e.Progress+"%): "+e.Status,LogLevel.Verbose,LogEventSeverity.Information);
 				else
-					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with a drop progress ("+e.Progress+"%): "+e.Status);
+					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with a drop progress ("+e.Progress+"%): "+e.Status,LogLevel.Verbose,LogEventSeverity.Information);
 			}
 			else
 			{
 				if (drop != null)
-					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with drop "+drop.Name+" progress: "+e.Status);
+					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with drop "+drop.Name+" progress: "+e.Status,LogLevel.Verbose,LogEventSeverity.Information);
 				else
-					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with a drop progress: "+e.Status);
+					this.Invoke(Log_Delegate, "Blog "+((Blog)sender).Name+" synchronization with a drop progress: "+e.Status,LogLevel.Verbose,LogEventSeverity.Information);
 			}
 		}
 
