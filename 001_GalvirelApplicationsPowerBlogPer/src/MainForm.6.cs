@@ -68,6 +68,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			{
 				TreeNode aNode = CreateWebSiteNode(webSite, webSite);
 				aNode.Tag = webSite;
+				WebSites.Add(webSite, webSite);
 				WebTree.Nodes.Add( aNode );
 			}
 

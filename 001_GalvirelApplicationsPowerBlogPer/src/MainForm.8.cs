@@ -385,6 +385,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 		private void WebTree_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)
 		{
+			SelectedControl = WebTree;
 		}
 
 		public string WebTreeUrl(TreeNode node)

@@ -408,7 +408,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		// Web Tree
 		private void WebsContextMenu_Remove_Click(object sender, System.EventArgs e)
 		{
-			// This removes only the tree node.
+			WebSites.Remove(WebTree.SelectedNode.Text);
 			WebTree.SelectedNode.Remove();
 		}
 		private void RssContextMenu_Remove_Click(object sender, System.EventArgs e)
