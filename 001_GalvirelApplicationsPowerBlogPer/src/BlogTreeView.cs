@@ -890,6 +890,26 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
 
     }
 
+    /// <summary>
+    /// Mono's tree toggles a node on a double-click before the DoubleClick event. The form's
+    /// handler expands a collapsed drop or drop templates node itself and opens its window, so
+    /// those nodes keep their state through the double-click.
+    /// </summary>
+    private bool inDoubleClick = false;
+    protected override void WndProc(ref System.Windows.Forms.Message m) {
+      inDoubleClick = m.Msg == 0x0203;
+      base.WndProc(ref m);
+      inDoubleClick = false;
+    }
+    protected override void OnBeforeExpand(System.Windows.Forms.TreeViewCancelEventArgs e) {
+      e.Cancel = inDoubleClick && (IsDropNode(e.Node) || IsDropTemplatesNode(e.Node));
+      base.OnBeforeExpand(e);
+    }
+    protected override void OnBeforeCollapse(System.Windows.Forms.TreeViewCancelEventArgs e) {
+      e.Cancel = inDoubleClick && (IsDropNode(e.Node) || IsDropTemplatesNode(e.Node));
+      base.OnBeforeCollapse(e);
+    }
+
     private void Drops_DropListChanged(object sender, System.EventArgs e) {
       UpdateTree();
     }

@@ -896,6 +896,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// import commands.
 			if(drop != null)
 				drop.OwnerBlog.DefaultDrop = drop;
+			UpdateView();
 		}
 
 		public void ImportRecentArticles(Drop drop)

@@ -143,6 +143,38 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                 ShowScriptEditor(d);
         }
 
+        public void MainMenuDropScriptsNew_Script_Click(object sender, System.EventArgs e)
+        {
+            Drop d = BlogTree.DropFromNode(BlogTree.SelectedNode);
+            ScriptEditor se;
+            if ((d != null))
+            {
+                se = ShowScriptEditor(d);
+                se.StartNewScript();
+            }
+        }
+
+        public void MainMenuDropScriptsEdit_Script_Click(object sender, System.EventArgs e)
+        {
+            if (BlogTree.IsScriptNode(BlogTree.SelectedNode))
+                ShowScriptEditor(BlogTree.SelectedNode);
+        }
+
+        public void MainMenuDropScriptsDelete_Script_Click(object sender, System.EventArgs e)
+        {
+            DialogResult result = MessageBox.Show(this, "Delete this script?", "Delete?", MessageBoxButtons.OKCancel, MessageBoxIcon.Information);
+            if (result == DialogResult.Cancel)
+                return;
+            TreeNode tN = BlogTree.SelectedNode;
+            Script scr = BlogTree.ScriptFromNode(tN);
+            Drop d = BlogTree.DropFromNode(tN);
+            if (scr != null && d != null)
+            {
+                d.Scripts.Remove(scr);
+                tN.Remove();
+            }
+        }
+
         public void MainMenuDropDisable_Click(object sender, System.EventArgs e)
         {
             Drop d = SelectedDrop;

@@ -356,7 +356,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			{
 				if (MiscUtil.GetFileExtension(dropFile,false).ToLower() == ".plop")
 				{
-					System.Diagnostics.Process _p = System.Diagnostics.Process.Start("Plop2Drop.exe","-v \""+dropFile+"\"");
+					System.Diagnostics.Process _p = System.Diagnostics.Process.Start(App.AppDir+"\\Plop2Drop.exe","-v \""+dropFile+"\"");
 					_p.WaitForExit();
 					dropFile = dropFile.Substring(0,dropFile.Length-MiscUtil.GetFileExtension(dropFile,false).Length)+".drop";
 				}

@@ -66,9 +66,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		public static MainForm fMainForm { get { return mainForm; } }
 
 		/// <summary>
-		/// The folder of the program's files.
+		/// The folder of the program's files (beside the program, also when a test host runs it).
 		/// </summary>
-		public static string AppDir { get { return Application.StartupPath; } }
+		public static string AppDir { get { return Path.GetDirectoryName(new Uri(typeof(App).Assembly.CodeBase).LocalPath); } }
 
 		/// <summary>
 		/// The user's folder for settings and blogs, under the application-data folder.
