@@ -334,13 +334,12 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects
 		}
 
 		/// <summary>
-		/// Copies a &lt;drop&gt; element (a drop file's root) into the blog as a new drop.
+		/// Copies a &lt;drop&gt; element (a drop file's root) into the blog as a new drop, with an id of its own.
 		/// </summary>
 		public Drop ImportDrop(XmlNode dropNode)
 		{
 			XmlElement node = (XmlElement)document.ImportNode(dropNode, true);
-			if (node.GetAttribute("id") == "" || drops[node.GetAttribute("id")] != null)
-				node.SetAttribute("id", Util.CreateId("DROP", 20));
+			node.SetAttribute("id", Util.CreateId("DROP", 20));
 			Drop drop = NewDrop(node);
 			XmlData.Child(root, "drops").AppendChild(node);
 			AttachDrop(drop);
