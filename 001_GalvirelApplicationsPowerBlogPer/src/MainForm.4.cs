@@ -453,8 +453,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				try
 				{
 					// Setting the apartment state is attempted here before calling the web
-					// service; any failure in the update check is swallowed so startup continues.
-					System.Threading.Thread.CurrentThread.ApartmentState = System.Threading.ApartmentState.STA;
+					// service (only when it differs: Mono refuses the set on a running thread); any
+					// failure in the update check is swallowed so startup continues.
+					if (System.Threading.Thread.CurrentThread.GetApartmentState() != System.Threading.ApartmentState.STA)
+						System.Threading.Thread.CurrentThread.ApartmentState = System.Threading.ApartmentState.STA;
 					VersionSvc source = new VersionSvc();
 					if (!source.isCurrentVersion("YOUR-VERSION-SERVICE-KEY", "PowerBlog.PersonalClient.2", Application.ProductVersion))
 					{
