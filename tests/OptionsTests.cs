@@ -108,7 +108,7 @@ namespace Tests
 			Gui.Run(delegate { form.MainMenuToolsOptions_Click(null, null); });
 			Gui.Run(delegate { form.MainMenuViewNew_Web_Browser_Click(null, null); });
 			Crownwood.Magic.Controls.TabControl docs = (Crownwood.Magic.Controls.TabControl)typeof(MainForm).GetField("DocList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-			Assert.Equal(url, Gui.Run(delegate { return docs.SelectedTab.Title; }));
+			Assert.Equal(url, Gui.Run(delegate { return ((Galvirel.Applications.PowerBlog.Controls.WebBrowser)docs.SelectedTab.Control).CurrentUrl; }));
 			Gui.Close(form);
 
 			UserConfig.AutoSaveBlogs = UserConfig.AutoInstallDropUpdates = false;
