@@ -21,10 +21,17 @@ namespace Tests
 	{
 		private const string Url = "news://127.0.0.1/local.test";
 
+		/// <summary>
+		/// Posts as another user would, and waits until the server has filed the article.
+		/// </summary>
 		private static string PostToGroup(string subject, string body)
 		{
+			string messageId;
 			using (NntpClient client = new NntpClient(Url, null))
-				return client.Post("tester@example.com", subject, null, body);
+				messageId = client.Post("tester@example.com", subject, null, body);
+			for (int i = 0; i < 50 && !Present(messageId); i++)
+				Thread.Sleep(100);
+			return messageId;
 		}
 
 		private static object Member(object o, string name, params object[] args)
