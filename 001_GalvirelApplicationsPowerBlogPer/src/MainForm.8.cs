@@ -486,7 +486,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			this.CurrentStatus = StatusType.RemovingArticle;
 			this.StatusText = "Removing article";
-			this.Invoke(SetProgress_Delegate, 20);
+			this.Invoke(SetProgress_Delegate, (short)20);
 		}
 
 		private void Drop_RemovePostProgress(object sender, StatusUpdateEventArgs e)
@@ -504,7 +504,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			if (this.CurrentStatus == StatusType.RemovingArticle)
 			{
-				this.Invoke(SetProgress_Delegate, 0);
+				this.Invoke(SetProgress_Delegate, (short)0);
 				RevertStatus();
 				this.StatusText = "Remove post completed";
 			}
@@ -531,7 +531,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			Drop drop = (Drop)sender;
 			RevertStatus(StatusType.DropImporting);
-			this.Invoke(SetProgress_Delegate, 0);
+			this.Invoke(SetProgress_Delegate, (short)0);
 			this.Invoke(Log_Delegate, "Import completed for drop \""+drop.Name+"\" ("+drop.Id+"). "+e.Description, LogLevel.Normal, LogEventSeverity.Information);
 			this.StatusText = "Import complete.";
 			App.PlayEventSound(App.SoundEvent.ImportComplete);
@@ -554,7 +554,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			if (this.CurrentStatus == StatusType.DropExporting)
 			{
-				this.Invoke(SetProgress_Delegate, 0);
+				this.Invoke(SetProgress_Delegate, (short)0);
 				RevertStatus();
 				this.StatusText = "Export completed";
 			}
@@ -577,7 +577,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			if (this.CurrentStatus == StatusType.ModifyingDropAsset)
 			{
-				this.Invoke(SetProgress_Delegate, 0);
+				this.Invoke(SetProgress_Delegate, (short)0);
 				RevertStatus();
 				this.StatusText = "Completed";
 			}

@@ -113,6 +113,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// attached here.
 			QueueEventHandlers.Add(id + "_PublishBlogStarted", handler1);
 
+			CredentialsRequestedEventHandler handler2 = new CredentialsRequestedEventHandler(Drop_CredentialsRequested);
+			drop.CredentialsRequested += handler2;
+			QueueEventHandlers.Add(id + "_CredentialsRequested", handler2);
+
 			StatusUpdateEventHandler handler3 = new StatusUpdateEventHandler(Drop_PublishBlogProgress);
 			drop.PublishBlogProgress += handler3;
 			QueueEventHandlers.Add(id + "_PublishBlogProgress", handler3);
@@ -124,6 +128,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			Drop.PublishResultsEventHandler handler5 = new Drop.PublishResultsEventHandler(Drop_PublishBlogStopped);
 			drop.PublishBlogStopped += handler5;
 			QueueEventHandlers.Add(id + "_PublishBlogStopped", handler5);
+
+			Article.ArticleEventHandler handler6 = new Article.ArticleEventHandler(Blog_DropArticlePublishedStateChanged);
+			drop.OwnerBlog.DropArticlePublishedStateChanged += handler6;
+			QueueEventHandlers.Add(id + "_DropArticlePublishedStateChanged", handler6);
 
 		}
 
@@ -150,6 +158,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 			drop.CredentialsRequested -= (CredentialsRequestedEventHandler)QueueEventHandlers[id + "_CredentialsRequested"];
 			QueueEventHandlers.Remove(id + "_CredentialsRequested");
+
+			drop.OwnerBlog.DropArticlePublishedStateChanged -= (Article.ArticleEventHandler)QueueEventHandlers[id + "_DropArticlePublishedStateChanged"];
+			QueueEventHandlers.Remove(id + "_DropArticlePublishedStateChanged");
 
 		}
 

@@ -132,7 +132,7 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects
 		}
 
 		/// <summary>
-		/// Stops a running publish before its next article.
+		/// Stops a running publish before its next article; each publish run clears it first.
 		/// </summary>
 		public bool CancelPublish
 		{
@@ -450,6 +450,7 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects
 		/// </summary>
 		public void RunPublish(Drop.PublishMode mode)
 		{
+			cancelPublish = false;
 			if (PublishStarted != null)
 				PublishStarted(this, EventArgs.Empty);
 			ArrayList targets = new ArrayList();

@@ -289,13 +289,15 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Publishing
 
 		/// <summary>
 		/// Asks the listeners for a login, offering the one the drop keeps. Answers false when
-		/// the user cancels.
+		/// the user cancels, which also stops the running publish.
 		/// </summary>
 		protected bool RequestCredentials(string message, out string loginId, out string loginPassword)
 		{
 			CredentialsRequestedEventArgs e = new CredentialsRequestedEventArgs(this, message, LoginId, Password.DecodedValue);
 			if (CredentialsRequested != null)
 				CredentialsRequested(this, e);
+			if (e.Cancel)
+				ownerBlog.CancelPublish = true;
 			loginId = e.LoginId;
 			loginPassword = e.Password;
 			return !e.Cancel;
@@ -412,6 +414,7 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Publishing
 		/// </summary>
 		public PublishResult RunPublishBlog(PublishMode mode)
 		{
+			ownerBlog.CancelPublish = false;
 			if (PublishBlogStarted != null)
 				PublishBlogStarted(this, new PublishEventArgs(this));
 			PublishResult result = Publish(ArticlesToPublish(mode));
