@@ -487,7 +487,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			this.CurrentStatus = StatusType.RemovingArticle;
 			this.StatusText = "Removing article";
-			this.Invoke(SetProgress_Delegate, 20);
+			this.Invoke(SetProgress_Delegate, (short)20);
 		}
 
 		private void Drop_RemovePostProgress(object sender, StatusUpdateEventArgs e)
@@ -505,7 +505,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			if (this.CurrentStatus == StatusType.RemovingArticle)
 			{
-				this.Invoke(SetProgress_Delegate, 0);
+				this.Invoke(SetProgress_Delegate, (short)0);
 				RevertStatus();
 				this.StatusText = "Remove post completed";
 			}
@@ -532,7 +532,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			Drop drop = (Drop)sender;
 			RevertStatus(StatusType.DropImporting);
-			this.Invoke(SetProgress_Delegate, 0);
+			this.Invoke(SetProgress_Delegate, (short)0);
 			this.Invoke(Log_Delegate, "Import completed for drop \""+drop.Name+"\" ("+drop.Id+"). "+e.Description, LogLevel.Normal, LogEventSeverity.Information);
 			this.StatusText = "Import complete.";
 			App.PlayEventSound(App.SoundEvent.ImportComplete);
@@ -555,7 +555,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			if (this.CurrentStatus == StatusType.DropExporting)
 			{
-				this.Invoke(SetProgress_Delegate, 0);
+				this.Invoke(SetProgress_Delegate, (short)0);
 				RevertStatus();
 				this.StatusText = "Export completed";
 			}
@@ -578,7 +578,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			if (this.CurrentStatus == StatusType.ModifyingDropAsset)
 			{
-				this.Invoke(SetProgress_Delegate, 0);
+				this.Invoke(SetProgress_Delegate, (short)0);
 				RevertStatus();
 				this.StatusText = "Completed";
 			}
