@@ -268,21 +268,23 @@ namespace Tests
 		{
 			Blog blog;
 			MainForm form = Start(out blog, "Here");
-			string source = Path.Combine(Gui.Home, "source.blog"), single = Path.Combine(Gui.Home, "single.ba");
+			string source = Path.Combine(Gui.Home, "source.blog"), single = Path.Combine(Gui.Home, "single.ba"), page = Path.Combine(Gui.Home, "page.htm");
 			try
 			{
 				string id = blog.Articles[0].Id;
 				File.WriteAllText(source, "<blog><articles><article id=\"" + id + "\"><title>From blog</title></article></articles></blog>");
 				File.WriteAllText(single, "<article id=\"A1\"><title>From ba</title></article>");
-				foreach (string[] file in new string[][] { new string[] { source, "1" }, new string[] { single, "2" } })
+				File.WriteAllText(page, "<html><head><title>From html</title></head><body><p>Page text</p></body></html>");
+				foreach (string[] file in new string[][] { new string[] { source, "1" }, new string[] { single, "2" }, new string[] { page, "3" } })
 				{
 					Gui.Answer(Gui.Press(DialogResult.OK), ChooseFile(file[0], int.Parse(file[1])), Gui.Press(DialogResult.OK));
 					Gui.Run(delegate { form.MainMenuFileImportBlog_Articles_Click(null, null); });
 					Assert.Contains("Import complete.", Gui.Seen);
 				}
-				Gui.WaitFor(delegate { return Rows(form) == "Here;From blog;From ba;"; });
+				Gui.WaitFor(delegate { return Rows(form) == "Here;From blog;From ba;From html;"; });
 				Assert.Equal("From blog", blog.Articles[id].Title);
 				Assert.NotEqual(id, blog.Articles[0].Id);
+				Assert.Equal("<p>Page text</p>", blog.Articles[3].Body);
 			}
 			finally
 			{

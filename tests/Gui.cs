@@ -11,8 +11,9 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Runs the program's windows on one UI thread, as the program does, with its settings in a
-	/// folder of its own, and answers the dialogs they open.
+	/// Runs the program's windows on one UI thread, as the program does, with its settings (and
+	/// the desktop folder the file dialogs start in) in a folder of its own, and answers the
+	/// dialogs they open.
 	/// </summary>
 	public static class Gui
 	{
@@ -27,7 +28,8 @@ namespace Tests
 		{
 			if (pump != null)
 				return;
-			Directory.CreateDirectory(Home);
+			Directory.CreateDirectory(Path.Combine(Home, "Desktop"));
+			File.WriteAllText(Path.Combine(Home, "user-dirs.dirs"), "XDG_DESKTOP_DIR=\"" + Path.Combine(Home, "Desktop") + "\"\n");
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
 			ManualResetEvent ready = new ManualResetEvent(false);
 			Thread thread = new Thread(delegate ()
