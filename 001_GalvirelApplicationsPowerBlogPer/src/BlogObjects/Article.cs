@@ -122,6 +122,16 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects
 		}
 
 		/// <summary>
+		/// Whether the article was edited after the post the drop reference records; false when
+		/// the reference holds no post.
+		/// </summary>
+		public bool ChangedSincePost(DropReference reference)
+		{
+			string published = reference.Settings["publishDate"];
+			return published != "" && Modified > DateTime.Parse(published, null, System.Globalization.DateTimeStyles.RoundtripKind);
+		}
+
+		/// <summary>
 		/// A deleted article stays in the blog, listed under Deleted Articles, until it is removed.
 		/// </summary>
 		public bool Deleted

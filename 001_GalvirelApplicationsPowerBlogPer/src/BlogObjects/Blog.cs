@@ -308,8 +308,8 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects
 		/// </summary>
 		public static Type DropType(string typeName)
 		{
-			foreach (Type type in typeof(Drop).Assembly.GetTypes())
-				if (type.IsSubclassOf(typeof(Drop)) && !type.IsAbstract && type.Name == typeName)
+			foreach (Type type in Globals.DropTypes)
+				if (type.Name == typeName)
 					return type;
 			throw new Exception("Unknown drop type: " + typeName);
 		}

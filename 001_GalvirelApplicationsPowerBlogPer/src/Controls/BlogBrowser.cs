@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Galvirel.Applications.PowerBlog.BlogObjects;
@@ -342,10 +341,9 @@ namespace Galvirel.Applications.PowerBlog.Controls
 			string state = "Not published";
 			for (int i = 0; i < article.DropReferences.Count; i++)
 			{
-				string published = article.DropReferences[i].Settings["publishDate"];
-				if (published == "")
+				if (article.DropReferences[i].Settings["publishDate"] == "")
 					continue;
-				if (article.Modified > DateTime.Parse(published, null, DateTimeStyles.RoundtripKind))
+				if (article.ChangedSincePost(article.DropReferences[i]))
 					return "Changed since post";
 				state = "Published";
 			}

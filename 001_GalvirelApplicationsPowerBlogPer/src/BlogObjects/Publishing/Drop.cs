@@ -436,9 +436,9 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Publishing
 				Article article = ownerBlog.Articles[i];
 				if (article.Deleted)
 					continue;
-				string published = article.DropReferences[this].Settings["publishDate"];
-				if (mode == PublishMode.All || published == ""
-					|| (mode != PublishMode.New && article.Modified > DateTime.Parse(published, null, System.Globalization.DateTimeStyles.RoundtripKind)))
+				DropReference reference = article.DropReferences[this];
+				if (mode == PublishMode.All || reference.Settings["publishDate"] == ""
+					|| (mode != PublishMode.New && article.ChangedSincePost(reference)))
 					articles.Add(article);
 			}
 			return articles;
