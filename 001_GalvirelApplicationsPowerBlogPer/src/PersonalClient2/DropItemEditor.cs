@@ -3,6 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using Galvirel.Applications.PowerBlog.BlogObjects;
+using Galvirel.Applications.PowerBlog.BlogObjects.Collections;
 using Galvirel.Applications.PowerBlog.BlogObjects.Publishing;
 
 namespace Galvirel.Applications.PowerBlog.PersonalClient2
@@ -18,6 +19,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 		private string kind;
 		private string caption;
+		private Func<Drop, DropItemList> items;
 		private Drop ownerDrop;
 		private Template current = null;
 		private bool selecting = false;
@@ -26,10 +28,11 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		private TextBox txtText = new TextBox();
 		private Button btnDelete;
 
-		protected DropItemEditor(string kind, string caption)
+		protected DropItemEditor(string kind, string caption, Func<Drop, DropItemList> items)
 		{
 			this.kind = kind;
 			this.caption = caption;
+			this.items = items;
 			Text = caption;
 			ClientSize = new Size(640, 440);
 			lstIds.Dock = DockStyle.Left;
@@ -70,20 +73,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		/// <summary>
 		/// The drop's list this editor edits.
 		/// </summary>
-		private IList Items { get { return kind == "script" ? (IList)ownerDrop.Scripts : ownerDrop.Templates; } }
-
-		private Template AddItem(string id)
-		{
-			return kind == "script" ? ownerDrop.Scripts.Add(id) : ownerDrop.Templates.Add(id);
-		}
-
-		private void RemoveItem(Template item)
-		{
-			if (kind == "script")
-				ownerDrop.Scripts.Remove((Script)item);
-			else
-				ownerDrop.Templates.Remove(item);
-		}
+		private DropItemList Items { get { return items(ownerDrop); } }
 
 		public Drop OwnerDrop
 		{
@@ -129,12 +119,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					MessageBox.Show(this, "Enter an id for the new " + kind + ".", "No id", MessageBoxButtons.OK, MessageBoxIcon.Information);
 					return;
 				}
-				if (ItemById(id) != null)
+				if (Items[id] != null)
 				{
 					MessageBox.Show(this, "The drop already has a " + kind + " \"" + id + "\".", "Id in use", MessageBoxButtons.OK, MessageBoxIcon.Information);
 					return;
 				}
-				current = AddItem(id);
+				current = Items.Add(id);
 				lstIds.Items.Add(id);
 			}
 			current.Text = txtText.Text;
@@ -143,20 +133,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				Saved(this, EventArgs.Empty);
 		}
 
-		private Template ItemById(string id)
-		{
-			foreach (Template item in Items)
-				if (item.Id == id)
-					return item;
-			return null;
-		}
-
 		private void FillList(Template item)
 		{
 			lstIds.Items.Clear();
 			foreach (Template t in Items)
 				lstIds.Items.Add(t.Id);
-			ShowItem(item == null && Items.Count > 0 ? (Template)Items[0] : item);
+			ShowItem(item == null && Items.Count > 0 ? Items[0] : item);
 		}
 
 		private void ShowItem(Template item)
@@ -178,14 +160,14 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		protected override void OnActivated(EventArgs e)
 		{
 			base.OnActivated(e);
-			if (ownerDrop != null && current != null && !Items.Contains(current))
+			if (ownerDrop != null && current != null && !((IList)Items).Contains(current))
 				FillList(null);
 		}
 
 		private void Ids_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			if (!selecting && lstIds.SelectedItem != null)
-				ShowItem(ItemById((string)lstIds.SelectedItem));
+				ShowItem(Items[(string)lstIds.SelectedItem]);
 		}
 
 		private void New_Click(object sender, EventArgs e)
@@ -204,7 +186,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				return;
 			if (MessageBox.Show(this, "Delete this " + kind + "?", "Delete?", MessageBoxButtons.OKCancel, MessageBoxIcon.Information) == DialogResult.Cancel)
 				return;
-			RemoveItem(current);
+			Items.Remove(current);
 			FillList(null);
 			if (Saved != null)
 				Saved(this, EventArgs.Empty);
@@ -216,7 +198,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 	/// </summary>
 	public class TemplateEditor : DropItemEditor
 	{
-		public TemplateEditor() : base("template", "Template Editor")
+		public TemplateEditor() : base("template", "Template Editor", drop => drop.Templates)
 		{
 		}
 
@@ -233,7 +215,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 	/// </summary>
 	public class ScriptEditor : DropItemEditor
 	{
-		public ScriptEditor() : base("script", "Script Editor")
+		public ScriptEditor() : base("script", "Script Editor", drop => drop.Scripts)
 		{
 		}
 

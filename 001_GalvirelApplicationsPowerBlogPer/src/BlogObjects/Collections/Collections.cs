@@ -183,20 +183,24 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Collections
 	}
 
 	/// <summary>
-	/// A drop's templates, kept as &lt;template id="…"&gt; children of its &lt;templates&gt; element.
+	/// A drop's named texts, kept as &lt;tag id="…"&gt; children of one element of its node.
 	/// </summary>
-	public class DropTemplateList : CollectionBase
+	public abstract class DropItemList : CollectionBase
 	{
 		private XmlElement element;
+		private string tag;
 		private EventHandler changed;
 
-		public DropTemplateList(XmlElement element, EventHandler changed)
+		protected DropItemList(XmlElement element, string tag, EventHandler changed)
 		{
 			this.element = element;
+			this.tag = tag;
 			this.changed = changed;
-			foreach (XmlElement t in element.SelectNodes("template"))
-				List.Add(new Template(t, changed));
+			foreach (XmlElement node in element.SelectNodes(tag))
+				List.Add(NewItem(node, changed));
 		}
+
+		protected abstract Template NewItem(XmlElement node, EventHandler changed);
 
 		public Template this[int index] { get { return (Template)List[index]; } }
 
@@ -204,75 +208,62 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Collections
 		{
 			get
 			{
-				foreach (Template t in List)
-					if (t.Id == id)
-						return t;
+				foreach (Template item in List)
+					if (item.Id == id)
+						return item;
 				return null;
 			}
 		}
 
 		public Template Add(string id)
 		{
-			XmlElement t = (XmlElement)element.AppendChild(element.OwnerDocument.CreateElement("template"));
-			t.SetAttribute("id", id);
-			Template template = new Template(t, changed);
-			List.Add(template);
+			XmlElement node = (XmlElement)element.AppendChild(element.OwnerDocument.CreateElement(tag));
+			node.SetAttribute("id", id);
+			Template item = NewItem(node, changed);
+			List.Add(item);
 			changed(this, EventArgs.Empty);
-			return template;
+			return item;
 		}
 
-		public void Remove(Template template)
+		public void Remove(Template item)
 		{
-			List.Remove(template);
-			element.RemoveChild(template.Element);
+			List.Remove(item);
+			element.RemoveChild(item.Element);
 			changed(this, EventArgs.Empty);
+		}
+	}
+
+	/// <summary>
+	/// A drop's templates, kept as &lt;template id="…"&gt; children of its &lt;templates&gt; element.
+	/// </summary>
+	public class DropTemplateList : DropItemList
+	{
+		public DropTemplateList(XmlElement element, EventHandler changed) : base(element, "template", changed)
+		{
+		}
+
+		protected override Template NewItem(XmlElement node, EventHandler changed)
+		{
+			return new Template(node, changed);
 		}
 	}
 
 	/// <summary>
 	/// A drop's scripts, kept as &lt;script id="…"&gt; children of its &lt;scripts&gt; element.
 	/// </summary>
-	public class DropScriptList : CollectionBase
+	public class DropScriptList : DropItemList
 	{
-		private XmlElement element;
-		private EventHandler changed;
-
-		public DropScriptList(XmlElement element, EventHandler changed)
+		public DropScriptList(XmlElement element, EventHandler changed) : base(element, "script", changed)
 		{
-			this.element = element;
-			this.changed = changed;
-			foreach (XmlElement s in element.SelectNodes("script"))
-				List.Add(new DropScript(s, changed));
 		}
 
-		public DropScript this[int index] { get { return (DropScript)List[index]; } }
-
-		public DropScript this[string id]
+		protected override Template NewItem(XmlElement node, EventHandler changed)
 		{
-			get
-			{
-				foreach (DropScript s in List)
-					if (s.Id == id)
-						return s;
-				return null;
-			}
+			return new DropScript(node, changed);
 		}
 
-		public DropScript Add(string id)
-		{
-			XmlElement s = (XmlElement)element.AppendChild(element.OwnerDocument.CreateElement("script"));
-			s.SetAttribute("id", id);
-			DropScript script = new DropScript(s, changed);
-			List.Add(script);
-			changed(this, EventArgs.Empty);
-			return script;
-		}
-
-		public void Remove(Script script)
-		{
-			List.Remove(script);
-			element.RemoveChild(script.Element);
-			changed(this, EventArgs.Empty);
-		}
+		public new DropScript this[int index] { get { return (DropScript)base[index]; } }
+		public new DropScript this[string id] { get { return (DropScript)base[id]; } }
+		public new DropScript Add(string id) { return (DropScript)base.Add(id); }
 	}
 }
