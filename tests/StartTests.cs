@@ -41,10 +41,12 @@ namespace Tests
 		{
 			MainForm form = Gui.Start();
 			bool statusBar = Gui.Run(delegate { return App.UserViewSettings.DisplayStatusBar; });
+			System.Drawing.Rectangle bounds = new System.Drawing.Rectangle(40, 30, 900, 650);
 			Gui.Run(delegate
 			{
 				form.MainMenuViewStatus_Bar_Click(null, null);
 				form.MainMenuViewLogLog_LevelDEBUG_Click(null, null);
+				form.Bounds = bounds;
 			});
 			Gui.Close(form);
 
@@ -54,6 +56,7 @@ namespace Tests
 				Assert.Equal(!statusBar, Gui.Run(delegate { return App.UserViewSettings.DisplayStatusBar; }));
 				Assert.Equal(!statusBar, Gui.Run(delegate { return ((Control)Field(form, "sbStatusBar")).Visible; }));
 				Assert.Equal(Galvirel.Applications.PowerBlog.BlogObjects.Util.LogLevel.Debug, Gui.Run(delegate { return form.LogLevel; }));
+				Assert.Equal(bounds, Gui.Run(delegate { return form.Bounds; }));
 			}
 			finally
 			{

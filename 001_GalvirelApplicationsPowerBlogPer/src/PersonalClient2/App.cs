@@ -41,7 +41,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 		/// <summary>
 		/// Loads the settings and builds the main window behind the splash screen, which shows
-		/// the window's load steps; the window comes up in its normal state once loaded.
+		/// the window's load steps. The designer leaves the window minimized: it is put in its
+		/// normal state before it loads, so the bounds (or Maximized) that its Load sets stand.
 		/// </summary>
 		public static MainForm StartMainForm()
 		{
@@ -51,13 +52,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			splash.Show();
 			Application.DoEvents();
 			mainForm = new MainForm();
+			mainForm.WindowState = FormWindowState.Normal;
 			mainForm.LoadStatusUpdate += new LoadStatusUpdateEventHandler(splash.ShowStatus);
-			mainForm.Load += delegate
-			{
-				if (mainForm.WindowState == FormWindowState.Minimized)
-					mainForm.WindowState = FormWindowState.Normal;
-				splash.Close();
-			};
+			mainForm.Load += delegate { splash.Close(); };
 			mainForm.Closed += delegate { UserViewSettings.Save(); };
 			return mainForm;
 		}
