@@ -278,10 +278,16 @@ namespace Crownwood.Magic.Controls
 			page.Host.ImageIndex = page.ImageIndex;
 			page.Dock = DockStyle.Fill;
 			page.Host.Controls.Add(page);
+			// The first page is shown (and its controls load) as it is added: it is the selected
+			// one by then, and SelectionChanged follows.
+			TabPage previous = selected;
+			if (selected == null)
+				selected = page;
 			updating = true;
 			tabs.TabPages.Add(page.Host);
 			updating = false;
-			ChangeSelection(selected == null ? page : selected);
+			selected = previous;
+			ChangeSelection(previous == null ? page : previous);
 		}
 
 		internal void PageRemoved(TabPage page, int index)

@@ -128,13 +128,18 @@ namespace Tests
 		[Fact]
 		public void FileNewBlogClearsTheListAndCancelAbandonsTheNewBlog()
 		{
-			Start(BlogFile("One"), BlogFile("Two"));
-			Gui.Run(delegate { form.OpenBlog(form.LoadedBlogs[0]); form.OpenBlog(form.LoadedBlogs[1]); });
+			// The one default blog is the only tab.
+			Start(BlogFile("One"));
 			Gui.Answer(Gui.Press(DialogResult.Cancel));
 			Gui.Run(delegate { form.MainMenuFileNew_Blog_Click(null, null); });
 			Assert.Contains("Blog Description", Gui.Seen);
 			Assert.Equal(0, Gui.Run(() => form.LoadedBlogs.Count));
 			Assert.Empty(BlogsInTabs());
+
+			// With no tab open, the new blog's tab is the first.
+			Gui.Answer(Gui.Press(DialogResult.OK), Gui.Press(DialogResult.Cancel));
+			Gui.Run(delegate { form.MainMenuFileNew_Blog_Click(null, null); });
+			Assert.Equal(new Blog[] { Gui.Run(() => form.LoadedBlogs[0]) }, BlogsInTabs());
 		}
 
 		[Fact]
