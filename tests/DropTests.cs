@@ -236,15 +236,19 @@ namespace Tests
 			TreeNode added = Select(feed, 1, 2);
 			Assert.Equal("new1", added.Text);
 
+			// The open editor shows another template while the menu deletes new1.
+			TemplateEditor editor = (TemplateEditor)form.OpenedTemplateEditors[Feed];
+			ListBox ids = Gui.Run(() => All<ListBox>(editor).First());
+			Gui.Run(() => ids.SelectedItem = "extra");
 			Gui.Answer(Gui.Press(DialogResult.OK));
 			Gui.Run(() => form.MainMenuDropTemplatesDelete_Template_Click(null, null));
 			Assert.Null(feed.Templates["new1"]);
 			Assert.Equal(2, Gui.Run(() => tree.FindDropNode(feed).Nodes[1].Nodes.Count));
+			Assert.Equal(new object[] { "main", "extra" }, Gui.Run(() => ids.Items.Cast<object>().ToArray()));
 
 			Select(feed, 1, 0);
 			Assert.False(Gui.Run(() => Menu("Drop", "Templates", "Delete Template...").Enabled));
 			Gui.Run(() => Call(form, "BlogTree_DoubleClick", tree, EventArgs.Empty));
-			TemplateEditor editor = (TemplateEditor)form.OpenedTemplateEditors[Feed];
 			Assert.False(Gui.Run(() => All<Button>(editor).First(b => b.Text == "&Delete").Enabled));
 			Assert.Equal("M", Gui.Run(() => All<TextBox>(editor).First(b => b.Multiline).Text));
 		}

@@ -82,6 +82,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			{
 				ownerDrop = value;
 				Text = caption + ": " + value.Name;
+				Items.ItemListChanged += new EventHandler(Items_ItemListChanged);
 				FillList(null);
 			}
 		}
@@ -125,7 +126,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					return;
 				}
 				current = Items.Add(id);
-				lstIds.Items.Add(id);
 			}
 			current.Text = txtText.Text;
 			ShowItem(current);
@@ -135,10 +135,21 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 		private void FillList(Template item)
 		{
+			ListIds();
+			ShowItem(item == null && Items.Count > 0 ? Items[0] : item);
+		}
+
+		/// <summary>
+		/// Lists the drop's ids, the shown item's chosen.
+		/// </summary>
+		private void ListIds()
+		{
+			selecting = true;
 			lstIds.Items.Clear();
 			foreach (Template t in Items)
 				lstIds.Items.Add(t.Id);
-			ShowItem(item == null && Items.Count > 0 ? Items[0] : item);
+			lstIds.SelectedItem = current == null ? null : current.Id;
+			selecting = false;
 		}
 
 		private void ShowItem(Template item)
@@ -155,13 +166,22 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		}
 
 		/// <summary>
-		/// The main window's delete commands may have taken the shown item out of the drop.
+		/// The list follows the drop's items, also when the main window's delete commands take
+		/// them out; a removed shown item gives way to the first.
 		/// </summary>
-		protected override void OnActivated(EventArgs e)
+		private void Items_ItemListChanged(object sender, EventArgs e)
 		{
-			base.OnActivated(e);
-			if (ownerDrop != null && current != null && !((IList)Items).Contains(current))
+			if (current != null && !((IList)Items).Contains(current))
 				FillList(null);
+			else
+				ListIds();
+		}
+
+		protected override void OnClosed(EventArgs e)
+		{
+			base.OnClosed(e);
+			if (ownerDrop != null)
+				Items.ItemListChanged -= new EventHandler(Items_ItemListChanged);
 		}
 
 		private void Ids_SelectedIndexChanged(object sender, EventArgs e)
@@ -187,7 +207,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if (MessageBox.Show(this, "Delete this " + kind + "?", "Delete?", MessageBoxButtons.OKCancel, MessageBoxIcon.Information) == DialogResult.Cancel)
 				return;
 			Items.Remove(current);
-			FillList(null);
 			if (Saved != null)
 				Saved(this, EventArgs.Empty);
 		}

@@ -191,6 +191,8 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Collections
 		private string tag;
 		private EventHandler changed;
 
+		public event EventHandler ItemListChanged;
+
 		protected DropItemList(XmlElement element, string tag, EventHandler changed)
 		{
 			this.element = element;
@@ -221,7 +223,7 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Collections
 			node.SetAttribute("id", id);
 			Template item = NewItem(node, changed);
 			List.Add(item);
-			changed(this, EventArgs.Empty);
+			OnChanged();
 			return item;
 		}
 
@@ -229,7 +231,14 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Collections
 		{
 			List.Remove(item);
 			element.RemoveChild(item.Element);
+			OnChanged();
+		}
+
+		private void OnChanged()
+		{
 			changed(this, EventArgs.Empty);
+			if (ItemListChanged != null)
+				ItemListChanged(this, EventArgs.Empty);
 		}
 	}
 
