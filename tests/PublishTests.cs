@@ -251,7 +251,7 @@ namespace Tests
 		public void LoginIsAskedAndSavedOrCancelled()
 		{
 			List<string> heard = new List<string>();
-			With(FakeServer(heard), new string[] { "Secret" }, delegate (MainForm form, Blog blog)
+			With(FakeServer(heard), new string[] { "Secret", "Saved" }, delegate (MainForm form, Blog blog)
 			{
 				Drop drop = blog.Drops[0];
 				Gui.Answer(delegate (Form f)
@@ -266,17 +266,19 @@ namespace Tests
 				WaitLog(form, "publish completed successfully", 1);
 				Assert.Contains("asks for a login", Gui.Seen);
 				Assert.Equal("tester:secret", drop.LoginId + ":" + drop.Password.DecodedValue);
-				Assert.Contains("AUTHINFO PASS secret", heard);
-				Assert.NotEqual("", PostId(blog.Articles[0], drop));
+				// The second article's post sends the saved login without asking.
+				Assert.Equal(2, heard.FindAll(line => line == "AUTHINFO PASS secret").Count);
+				Assert.NotEqual("", PostId(blog.Articles[1], drop));
 
-				// Cancel stops the publish: nothing more is posted or asked.
-				Gui.Run(delegate { blog.CreateArticle().Title = "Not asked"; });
+				// A refused saved login is asked for; Cancel stops the publish: nothing more is
+				// posted or asked.
+				Gui.Run(delegate { drop.Password.DecodedValue = "wrong"; blog.CreateArticle().Title = "Not asked"; });
 				heard.Clear();
 				Gui.Answer(Gui.Press(DialogResult.Cancel));
 				drop.PublishBlog(Drop.PublishMode.All);
-				Assert.Contains("login first", WaitLog(form, "Publishing ended for blog", 2));
-				Assert.Equal("MODE READER,POST", string.Join(",", heard.ToArray()));
-				Assert.Equal("", PostId(blog.Articles[1], drop));
+				Assert.Contains("481 no", WaitLog(form, "Publishing ended for blog", 2));
+				Assert.Equal("MODE READER,POST,AUTHINFO USER tester,AUTHINFO PASS wrong", string.Join(",", heard.ToArray()));
+				Assert.Equal("", PostId(blog.Articles[2], drop));
 			});
 		}
 

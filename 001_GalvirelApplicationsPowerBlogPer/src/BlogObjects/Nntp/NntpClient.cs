@@ -59,6 +59,12 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Nntp
 
 		public string Group { get { return group; } }
 
+		/// <summary>
+		/// A login sent before the handler is asked (the drop's saved one); none when empty.
+		/// </summary>
+		public string SavedLoginId { get; set; }
+		public string SavedPassword { get; set; }
+
 		#region Commands
 		private string Send(string line)
 		{
@@ -87,16 +93,27 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Nntp
 			return reply;
 		}
 
+		/// <summary>
+		/// Sends the saved login; the handler is asked only when there is none or the server
+		/// refuses it.
+		/// </summary>
 		private void Authenticate(string reply)
 		{
+			if (!string.IsNullOrEmpty(SavedLoginId) && LogIn(SavedLoginId, SavedPassword, ref reply))
+				return;
 			string loginId, password;
 			if (!login("The news server " + host + " asks for a login.", out loginId, out password))
 				throw new NntpException(reply);
+			if (!LogIn(loginId, password, ref reply))
+				throw new NntpException(reply);
+		}
+
+		private bool LogIn(string loginId, string password, ref string reply)
+		{
 			reply = Send("AUTHINFO USER " + loginId);
 			if (reply.StartsWith("381"))
 				reply = Send("AUTHINFO PASS " + password);
-			if (!reply.StartsWith("281"))
-				throw new NntpException(reply);
+			return reply.StartsWith("281");
 		}
 
 		/// <summary>

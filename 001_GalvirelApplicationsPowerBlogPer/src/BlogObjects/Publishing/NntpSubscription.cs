@@ -22,7 +22,10 @@ namespace Galvirel.Applications.PowerBlog.BlogObjects.Publishing
 
 		private NntpClient Connect()
 		{
-			return new NntpClient(Url, new NntpLoginHandler(RequestCredentials));
+			NntpClient client = new NntpClient(Url, new NntpLoginHandler(RequestCredentials));
+			client.SavedLoginId = LoginId;
+			client.SavedPassword = Password.DecodedValue;
+			return client;
 		}
 
 		#region Network work
