@@ -499,7 +499,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				SaveFileDialog dlgSaveFile = new SaveFileDialog();
 				dlgSaveFile.Title = "Save article copy";
 				dlgSaveFile.FileName = article.Title+".ba";
-				dlgSaveFile.Filter = "Article files (*.ba)|*.ba|HTML files (*.htm,*.html)|*.htm,*.html";
+				dlgSaveFile.Filter = "Article files (*.ba)|*.ba|HTML files (*.htm,*.html)|*.htm;*.html";
 				// FilterIndex is 1-based: 1 writes the article's XML node as its own document, and
 				// 2 writes generated HTML. The default file name uses the .ba extension whatever
 				// filter is chosen.
