@@ -348,9 +348,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                     }
                     break;
                 case "Synchronize":
-                    // Assumes a selected tab exists, unlike Stop, which checks for null.
-                    Control c = DocList.SelectedTab.Control;
-                    if (c.GetType() == typeof(BlogBrowser))
+                    // With no tab open, c is null and the selected blog is synchronized.
+                    Control c = SelectedTabControl;
+                    if (c != null && c.GetType() == typeof(BlogBrowser))
                     {
                         SynchronizeBlog(((BlogBrowser)c).Blog);
                     }
@@ -360,7 +360,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                     }
                     break;
                 case "Refresh":
-                    Control c2 = DocList.SelectedTab.Control;
+                    Control c2 = SelectedTabControl;
+                    if (c2 == null) break;
                     if (c2.GetType() == typeof(BlogBrowser))
                     {
                         ((BlogBrowser)c2).ResetArticleList();
