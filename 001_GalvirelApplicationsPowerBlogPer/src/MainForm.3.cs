@@ -202,6 +202,16 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			}
 		}
 
+		// Each status image is made into an icon once and kept: the handle GetHicon makes is
+		// never released by its Icon, so a new icon on every tick would use up the handles.
+		private System.Collections.Hashtable StatusIcons = new System.Collections.Hashtable();
+		private System.Drawing.Icon StatusIcon(int index)
+		{
+			if(!StatusIcons.Contains(index))
+				using(Bitmap b = new Bitmap(Images16.Images[index])) StatusIcons[index] = System.Drawing.Icon.FromHandle(b.GetHicon());
+			return (System.Drawing.Icon)StatusIcons[index];
+		}
+
 		/// <summary>
 		/// A permanent message clears any saved text, so a later ResetStatusText does nothing.
 		/// </summary>
@@ -298,21 +308,20 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					case 		
 						(StatusType.PublishingBlog):
 						StatusImagePanel.Icon = 
-							System.Drawing.Icon.FromHandle((new System.Drawing.Bitmap(Images16.Images[(int)CurrentStatus+24*StatusIconToggle])).GetHicon());
+							StatusIcon((int)CurrentStatus+24*StatusIconToggle);
 						break;
 					// Saving alternates between two adjacent images: the status index itself and
 					// the next one.
 					case StatusType.SavingBlog:
 						StatusImagePanel.Icon = 
-							System.Drawing.Icon.FromHandle((new System.Drawing.Bitmap(Images16.Images[(int)CurrentStatus+StatusIconToggle])).GetHicon());
+							StatusIcon((int)CurrentStatus+StatusIconToggle);
 						break;
 					default :
-						// For other states the icon is only rebuilt when the status text changes,
-						// so a steady state does not make a new icon on every tick. This compares
+						// For other states the icon is only set when the status text changes. This compares
 						// against the text from before the update that follows the switch.
 						if(OperationStatus.Text != stStatus) 
 							StatusImagePanel.Icon = 
-								System.Drawing.Icon.FromHandle((new System.Drawing.Bitmap(Images16.Images[(int)CurrentStatus])).GetHicon());
+								StatusIcon((int)CurrentStatus);
 						break;
 				}
 				if(OperationStatus.Text != stStatus) OperationStatus.Text = stStatus;
