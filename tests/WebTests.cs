@@ -129,7 +129,15 @@ namespace Tests
 				Assert.Equal(one + " One", Front(form));
 				Gui.Run(delegate { Member(form, "WebsContextMenu_View_Click", null, EventArgs.Empty); });
 				Assert.Equal(tabs + 1, Gui.Run(delegate { return Tabs(form).TabPages.Count; }));
-				Select(form, one);
+				// A right click on one while two is selected: Remove in its menu takes one. The menu
+				// is stopped as it opens, and the test chooses Remove.
+				Select(form, two);
+				Gui.Run(delegate { ((ContextMenu)Member(form, "WebsContextMenu")).Popup += delegate { throw new OperationCanceledException(); }; });
+				Assert.Throws<Exception>(() => Gui.Run(delegate
+				{
+					foreach (TreeNode n in WebTree(form).Nodes)
+						if (n.Text == one) Member(form, "WebTree_MouseUp", WebTree(form), new MouseEventArgs(MouseButtons.Right, 1, n.Bounds.X + 5, n.Bounds.Y + 2, 0));
+				}));
 				Gui.Run(delegate { Member(form, "WebsContextMenu_Remove_Click", null, EventArgs.Empty); });
 				Assert.Equal(Sorted(two), Sites(form));
 				Gui.Run(delegate { form.AddWebSite(three); });

@@ -539,7 +539,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if(e.Button == MouseButtons.Right)
 			{
 				TreeNode selTreeNode = WebTree.GetNodeAt(e.X, e.Y);
-				if(selTreeNode != null) WebsContextMenu.Show((System.Windows.Forms.Control) sender, new Point(e.X,e.Y));
+				if(selTreeNode != null)
+				{
+					// The node under the cursor is selected, so the menu's commands act on it.
+					WebTree.SelectedNode = selTreeNode;
+					WebsContextMenu.Show((System.Windows.Forms.Control) sender, new Point(e.X,e.Y));
+				}
 			}
 		}
 		private void RssTree_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -547,7 +552,11 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if(e.Button == MouseButtons.Right)
 			{
 				TreeNode selTreeNode = RssTree.GetNodeAt(e.X, e.Y);
-				if(selTreeNode != null) RssContextMenu.Show((System.Windows.Forms.Control) sender, new Point(e.X,e.Y));
+				if(selTreeNode != null)
+				{
+					RssTree.SelectedNode = selTreeNode;
+					RssContextMenu.Show((System.Windows.Forms.Control) sender, new Point(e.X,e.Y));
+				}
 			}
 			else if(e.Button == MouseButtons.Left)
 			{
@@ -576,7 +585,11 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if(e.Button == MouseButtons.Right)
 			{
 				TreeNode selTreeNode = NntpTree.GetNodeAt(e.X, e.Y);
-				if(selTreeNode != null) NewsgroupContextMenu.Show((System.Windows.Forms.Control) sender, new Point(e.X,e.Y));
+				if(selTreeNode != null)
+				{
+					NntpTree.SelectedNode = selTreeNode;
+					NewsgroupContextMenu.Show((System.Windows.Forms.Control) sender, new Point(e.X,e.Y));
+				}
 			}
 			else if(e.Button == MouseButtons.Left)
 			{
