@@ -491,7 +491,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
       }
       dropNode.Text = drop.Name;
       // Drop name changes reach the tree through Drop_SettingChanged, which updates the node's
-      // text in place.
+      // text in place. It is taken off first, so a rebuild doesn't subscribe it again.
+      drop.SettingChanged -= new StringModifiedEventHandler(Drop_SettingChanged);
       drop.SettingChanged += new StringModifiedEventHandler(Drop_SettingChanged);
 
       // CHECK TEMPLATES

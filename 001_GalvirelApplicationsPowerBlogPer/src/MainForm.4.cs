@@ -367,6 +367,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// above the form's current LogLevel setting.
 			if (Level > LogLevel)
 				return;
+			// The active control is remembered before the log box takes focus so that focus can be
+			// handed back afterwards, but only when the log tab was focused for the FocusLogWindow
+			// setting.
+			Control currCtl = ActiveControl;
 			bool focused = false;
 			if (App.UserViewSettings.FocusLogWindow && LogTab.Visible)
 			{
@@ -413,10 +417,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                 LogFileWriter.WriteLine(Text);
                 LogFileWriter.Flush();
             }
-            // The active control is remembered before the log box takes focus so that focus can be
-            // handed back afterwards, but only when the log tab was focused for the FocusLogWindow
-            // setting.
-            Control currCtl = ActiveControl;
             txtLog.SelectionLength = 0;
             txtLog.SelectionStart = txtLog.Text.Length;
             txtLog.ScrollToCaret();
@@ -616,6 +616,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// load files that were passed at the command line
 			foreach (string ifn in App.StartupArgs)
 				if (File.Exists(ifn))
+				try
 				{
 					switch (MiscUtil.GetFileExtension(ifn).ToLower().Trim())
 					{
@@ -642,6 +643,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 							break;
 					}
 				}
+				catch (Exception exc) { Log(exc.Message + " : " + ifn, LogLevel.Minimal, LogEventSeverity.Critical); }
 
             ResourceSyntaxModeProvider rsM = new ResourceSyntaxModeProvider();
             rsM.LoadCallingSyntaxModes("Galvirel.Applications.PowerBlog.PersonalClient2.Resources.SyntaxModes.xml", typeof(TemplateEditor).Assembly);

@@ -373,7 +373,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						_doc.Load(dropFile);
 						_blog.ImportDrop(_doc.SelectSingleNode("/drop"));
 						BlogTree.UpdateTree();
-						return false;
+						return true;
 					case DropImportMethodDialog.ImportDropMethod.ToPB:
 						string _destPath = App.AppDir+"\\Scripted Drops";
 						string _destPath2 = _destPath+"\\"+MiscUtil.GetFileName(dropFile);

@@ -279,6 +279,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 								filter = new ArticleFilter();
 								filter.ShowDeleted=true;
 								filter.ShowUndeleted=false;
+								filter.Description="all deleted";
 								this.SelectedBlogBrowser.Filter = filter;
 							}
 
@@ -602,7 +603,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// ContextObjects is treated as an object array. If it holds more than one Drop, the
 			// last one wins, and null leaves the message without a drop name.
 			for (int i=0;i<((object[])e.ContextObjects).Length; i++)
-				if (((object[])e.ContextObjects)[i].GetType() == typeof(Drop))
+				if (((object[])e.ContextObjects)[i] is Drop)
 					drop = (Drop)((object[])e.ContextObjects).GetValue(i);
 
 			// A progress of 0 or less is logged without a percentage. For example, 40 gives

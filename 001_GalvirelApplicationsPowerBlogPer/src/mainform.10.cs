@@ -392,8 +392,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		private void Browser_ProgressChange(object sender, AxSHDocVw.DWebBrowserEvents2_ProgressChangeEvent e)
 		{
 			// Both operands are cast to double before dividing. With integers, 50 / 200 would give
-			// 0; as doubles it gives 0.25, so Progress becomes 25.
-			this.Progress = (short) (((double) e.progress/(double) e.progressMax) * 100);
+			// 0; as doubles it gives 0.25, so Progress becomes 25. A maximum of 0 gives 0.
+			this.Progress = (short) (e.progressMax > 0 ? ((double) e.progress/(double) e.progressMax) * 100 : 0);
 			UpdateView();
 		}
 		private void Browser_NavigateComplete(object sender, AxSHDocVw.DWebBrowserEvents2_NavigateComplete2Event e)
