@@ -208,7 +208,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		private System.Drawing.Icon StatusIcon(int index)
 		{
 			if(!StatusIcons.Contains(index))
-				using(Bitmap b = new Bitmap(Images16.Images[index])) StatusIcons[index] = System.Drawing.Icon.FromHandle(b.GetHicon());
+				using(Bitmap b = new Bitmap(Images16.Images[index])) StatusIcons[index] = ImageToIcon(b);
 			return (System.Drawing.Icon)StatusIcons[index];
 		}
 
@@ -317,8 +317,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 							StatusIcon((int)CurrentStatus+StatusIconToggle);
 						break;
 					default :
-						// For other states the icon is only set when the status text changes. This compares
-						// against the text from before the update that follows the switch.
+						// For other states the icon is only set when the status text changes. This
+						// compares against the text from before the update that follows the switch.
 						if(OperationStatus.Text != stStatus) 
 							StatusImagePanel.Icon = 
 								StatusIcon((int)CurrentStatus);
