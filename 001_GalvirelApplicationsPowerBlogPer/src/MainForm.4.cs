@@ -761,18 +761,24 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
             if (blog == null)
                 return;
 			// The handlers are attached only for the duration of Synchronize and detached
-			// afterwards, so repeated calls do not stack duplicate subscriptions; if Synchronize
-			// throws, they stay attached.
+			// afterwards, also when it throws, so repeated calls do not stack duplicate
+			// subscriptions.
 			Drop.DropEventHandler dE1 = new Drop.DropEventHandler(Blog_DropSynchronizeStarted);
 			blog.DropSynchronizeStarted += dE1;
 			StatusUpdateEventHandler dE2 = new StatusUpdateEventHandler(Blog_DropSynchronizeProgress);
 			blog.DropSynchronizeProgress += dE2;
 			Drop.DropEventHandler dE3 = new Drop.DropEventHandler(Blog_DropSynchronizeStopped);
 			blog.DropSynchronizeStopped += dE3;
-			blog.Synchronize();
-			blog.DropSynchronizeStarted -= dE1;
-			blog.DropSynchronizeProgress -= dE2;
-			blog.DropSynchronizeStopped -= dE3;
+			try
+			{
+				blog.Synchronize();
+			}
+			finally
+			{
+				blog.DropSynchronizeStarted -= dE1;
+				blog.DropSynchronizeProgress -= dE2;
+				blog.DropSynchronizeStopped -= dE3;
+			}
 			// Every open browser tab showing this blog reloads its article list so it reflects the
 			// synchronized articles.
 			for (int i=0;i<DocList.TabPages.Count;i++)

@@ -176,13 +176,13 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			{
 				string blogId = BlogTree.SelectedNode.Tag.ToString();
 				// Blog node tags carry a six-character suffix after the blog id, so the last six
-				// characters are cut off to get the id. A tag shorter than six characters throws,
-				// and the empty catch below swallows that, so the command then does nothing.
+				// characters are cut off to get the id. A tag shorter than six characters throws, and
+				// so does a blog missing from the loaded list; the error is shown to the user.
 				blogId = blogId.Substring(0,blogId.Length-6);
 				Blog blog = LoadedBlogs[blogId];
 				QueryRemoveBlog(blog);
 			}
-			catch { }
+			catch (Exception exc) { App.ShowErrorMessage(exc); }
 		}
 
 		public void QueryRemoveBlog(Blog blog)
@@ -295,7 +295,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 				UpdateView();
 			}
-			catch {}
+			catch (Exception exc) { Log(exc.Message, LogLevel.Minimal, LogEventSeverity.Critical); }
 		
 		}
 
