@@ -755,10 +755,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
       dropTemplatesNode.Tag = drop.Id + "__TEMPLATES";
 
       for (int i = 0; i < drop.Templates.Count; i++) {
-        Galvirel.Applications.PowerBlog.BlogObjects.Template dropLoaded = drop.Templates[i];
-        System.Windows.Forms.TreeNode dropLoadedNode = CreateDropTemplateNode(dropLoaded);
+        Galvirel.Applications.PowerBlog.BlogObjects.Template dropTmpl = drop.Templates[i];
+        System.Windows.Forms.TreeNode dropTmplNode = CreateDropTemplateNode(dropTmpl);
 
-        dropTemplatesNode.Nodes.Add(dropLoadedNode);
+        dropTemplatesNode.Nodes.Add(dropTmplNode);
       }
       return dropTemplatesNode;
     }

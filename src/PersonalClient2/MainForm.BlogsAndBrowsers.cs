@@ -183,18 +183,18 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			{
 				try
 				{
-					string x = Galvirel.Applications.PowerBlog.BlogObjects.Util.StringFromURL(blogFile);
-					if (x != null && x != "")
+					string xml = Galvirel.Applications.PowerBlog.BlogObjects.Util.StringFromURL(blogFile);
+					if (xml != null && xml != "")
 					{
 						// Anything before the first "<blog" is dropped. If the text has no
 						// "<blog", Substring throws, the empty catch swallows it, and blog stays
 						// null, which fails the load below.
-						x = x.Substring(x.IndexOf("<blog"), x.Length - x.IndexOf("<blog"));
+						xml = xml.Substring(xml.IndexOf("<blog"), xml.Length - xml.IndexOf("<blog"));
 						XmlDocument doc = new XmlDocument();
 						// With no resolver, the document fetches no external DTDs or entities
 						// while parsing.
 						doc.XmlResolver = null;
-						doc.LoadXml(x);
+						doc.LoadXml(xml);
 						if (doc.OuterXml != "")
 						{
 							blog = new Blog(doc);

@@ -344,7 +344,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		}
 		public bool ShowImportDropDialog(string dropFile)
 		{
-			bool removeFile = dropFile=="";
+			bool noFileGiven = dropFile=="";
 			if (dropFile == "" || !System.IO.File.Exists(dropFile))
 			{
 				OpenFileDialog ofd = new OpenFileDialog();
@@ -362,7 +362,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				}
 				DropImportMethodDialog iDialog = new DropImportMethodDialog();
 				iDialog.Blogs = LoadedBlogs;
-				if (removeFile) iDialog.SelectedDropMethod = DropImportMethodDialog.ImportDropMethod.ToBlog;
+				if (noFileGiven) iDialog.SelectedDropMethod = DropImportMethodDialog.ImportDropMethod.ToBlog;
 				else iDialog.SelectedDropMethod = DropImportMethodDialog.ImportDropMethod.ToPB;
 				if (iDialog.ShowDialog(this)==DialogResult.Cancel) return false;
 				switch (iDialog.SelectedDropMethod)
@@ -392,7 +392,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			}
 			return false;
 		}
-		public bool ShowImportRSSDialog()
+		public bool ShowExportRSSDialog()
 		{
 			if (SelectedBlog == null) return false;
 			TempStatusText = "Generating RSS...";
@@ -620,7 +620,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				return _te;
 			}
 			TemplateEditor te = new TemplateEditor(); //create a new if not
-			te.Closed+=new EventHandler(TemplateEditor);
+			te.Closed+=new EventHandler(TemplateEditor_Closed);
 			te.Saved +=new EventHandler(TemplateEditor_Saved);
 			te.OwnerDrop = drop;
 			OpenedTemplateEditors.Add(drop.Id,te);

@@ -247,13 +247,13 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
             }
             else if (SelectedBlog != null)
             {
-                bool _checkTabPages = false;
+                bool _tabPageFound = false;
                 for (int i = 0; i < DocList.TabPages.Count; i++)
                 {
                     Control _page = DocList.TabPages[i].Control;
                     if (_page.GetType() == typeof(BlogBrowser) && ((BlogBrowser)_page).Blog == SelectedBlog)
                     {
-                        _checkTabPages = true;
+                        _tabPageFound = true;
                         DocList.SelectedIndex = i;
                         break;
                     }
@@ -261,23 +261,23 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                 // Setting SelectedIndex above switches the tab, which updates SelectedControl
                 // through DocList_SelectionChanged, so SelectedBlogBrowser now resolves to that
                 // tab.
-                if (_checkTabPages) return SelectedBlogBrowser.CreateArticle();
+                if (_tabPageFound) return SelectedBlogBrowser.CreateArticle();
                 else return SelectedBlog.CreateArticle();
             }
             else if (ShowNewBlogDialog() && SelectedBlog != null)
             {
-                bool _checkTabPages = false;
+                bool _tabPageFound = false;
                 for (int i = 0; i < DocList.TabPages.Count; i++)
                 {
                     Control _page = DocList.TabPages[i].Control;
                     if (_page.GetType() == typeof(BlogBrowser) && ((BlogBrowser)_page).Blog == SelectedBlog)
                     {
-                        _checkTabPages = true;
+                        _tabPageFound = true;
                         DocList.SelectedIndex = i;
                         break;
                     }
                 }
-                if (_checkTabPages) return SelectedBlogBrowser.CreateArticle();
+                if (_tabPageFound) return SelectedBlogBrowser.CreateArticle();
                 else return SelectedBlog.CreateArticle();
             }
             else return null;

@@ -629,12 +629,12 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 							// entities or DTDs.
 							articleImportDoc.XmlResolver = null;
 							articleImportDoc.Load(ifn);
-							Blog BlogAtom = new Blog();
+							Blog tempBlog = new Blog();
 							// The article is imported into a temporary blog that is never saved;
 							// only its first article is opened, so the file must hold a single
 							// /article root.
-							BlogAtom.ImportArticles(true, Blog.ImportDuplicateIdOption.UseTargetId, articleImportDoc.SelectSingleNode("/article"));
-							OpenArticle(BlogAtom.Articles[0]);
+							tempBlog.ImportArticles(true, Blog.ImportDuplicateIdOption.UseTargetId, articleImportDoc.SelectSingleNode("/article"));
+							OpenArticle(tempBlog.Articles[0]);
 							break;
 						case ".drop":
 							ShowImportDropDialog(ifn);
@@ -763,21 +763,21 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// The handlers are attached only for the duration of Synchronize and detached
 			// afterwards, also when it throws, so repeated calls do not stack duplicate
 			// subscriptions.
-			Drop.DropEventHandler dE1 = new Drop.DropEventHandler(Blog_DropSynchronizeStarted);
-			blog.DropSynchronizeStarted += dE1;
-			StatusUpdateEventHandler dE2 = new StatusUpdateEventHandler(Blog_DropSynchronizeProgress);
-			blog.DropSynchronizeProgress += dE2;
-			Drop.DropEventHandler dE3 = new Drop.DropEventHandler(Blog_DropSynchronizeStopped);
-			blog.DropSynchronizeStopped += dE3;
+			Drop.DropEventHandler syncStarted = new Drop.DropEventHandler(Blog_DropSynchronizeStarted);
+			blog.DropSynchronizeStarted += syncStarted;
+			StatusUpdateEventHandler syncProgress = new StatusUpdateEventHandler(Blog_DropSynchronizeProgress);
+			blog.DropSynchronizeProgress += syncProgress;
+			Drop.DropEventHandler syncStopped = new Drop.DropEventHandler(Blog_DropSynchronizeStopped);
+			blog.DropSynchronizeStopped += syncStopped;
 			try
 			{
 				blog.Synchronize();
 			}
 			finally
 			{
-				blog.DropSynchronizeStarted -= dE1;
-				blog.DropSynchronizeProgress -= dE2;
-				blog.DropSynchronizeStopped -= dE3;
+				blog.DropSynchronizeStarted -= syncStarted;
+				blog.DropSynchronizeProgress -= syncProgress;
+				blog.DropSynchronizeStopped -= syncStopped;
 			}
 			// Every open browser tab showing this blog reloads its article list so it reflects the
 			// synchronized articles.

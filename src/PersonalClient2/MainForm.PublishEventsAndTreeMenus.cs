@@ -230,18 +230,18 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                 MenuCommand mc;
 
                 TreeNode tn1 = BlogTree.SelectedNode;
-                TreeNode tn2 = (TreeNode)BlogTree.GetNodeAt(e.X, e.Y);
+                TreeNode clickedNode = (TreeNode)BlogTree.GetNodeAt(e.X, e.Y);
                 // The node under the cursor becomes selected before any menu opens, so menu
                 // commands act on the clicked node. Clicking empty space selects nothing.
-                BlogTree.SelectedNode = tn2;
+                BlogTree.SelectedNode = clickedNode;
 
                 if (e.Button == MouseButtons.Right)
                 {
                     //blog
-                    if (BlogTree.IsBlogNode(tn2))
+                    if (BlogTree.IsBlogNode(clickedNode))
                     {
-                        if (tn2 != null)
-                            BlogTree.SelectedNode = tn2;
+                        if (clickedNode != null)
+                            BlogTree.SelectedNode = clickedNode;
 
                         pm = new PopupMenu();
                         mc = (MenuCommand)MenuCmdByName("Blog");
@@ -255,7 +255,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                     }
 
                     //articles
-                    if (BlogTree.IsArticlesNode(tn2) || BlogTree.IsDeletedArticlesNode(tn2))
+                    if (BlogTree.IsArticlesNode(clickedNode) || BlogTree.IsDeletedArticlesNode(clickedNode))
                     {
                         // Article nodes reuse the Blog menu.
                         pm = new PopupMenu();
@@ -267,10 +267,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                     }
 
                     //drop
-                    if (BlogTree.IsDropNode(tn2) || BlogTree.IsDropsNode(tn2))
+                    if (BlogTree.IsDropNode(clickedNode) || BlogTree.IsDropsNode(clickedNode))
                     {
-                        if (tn2 != null)
-                            BlogTree.SelectedNode = tn2;
+                        if (clickedNode != null)
+                            BlogTree.SelectedNode = clickedNode;
 
                         pm = new PopupMenu();
                         mc = (MenuCommand)MenuCmdByName("Drop");
@@ -281,10 +281,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                     }
 
                     //script
-                    if (BlogTree.IsScriptNode(tn2) || BlogTree.IsScriptsNode(tn2))
+                    if (BlogTree.IsScriptNode(clickedNode) || BlogTree.IsScriptsNode(clickedNode))
                     {
-                        if (tn2 != null)
-                            BlogTree.SelectedNode = tn2;
+                        if (clickedNode != null)
+                            BlogTree.SelectedNode = clickedNode;
 
                         pm = new PopupMenu();
                         mc = (MenuCommand)MenuCmdByName("Drop", "Scripts");
@@ -295,10 +295,10 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                     }
 
                     //template
-                    if (BlogTree.IsTemplateNode(tn2) || BlogTree.IsTemplatesNode(tn2))
+                    if (BlogTree.IsTemplateNode(clickedNode) || BlogTree.IsTemplatesNode(clickedNode))
                     {
-                        if (tn2 != null)
-                            BlogTree.SelectedNode = tn2;
+                        if (clickedNode != null)
+                            BlogTree.SelectedNode = clickedNode;
 
                         pm = new PopupMenu();
                         mc = (MenuCommand)MenuCmdByName("Drop", "Templates");
@@ -313,18 +313,18 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                     {
                         // Selects the first blog browser tab showing the clicked node's blog. A
                         // drop node also switches that browser to the drop view.
-                        if (tn2 != null)
+                        if (clickedNode != null)
                             for (int i = 0; i < DocList.TabPages.Count; i++)
                                 if (DocList.TabPages[i].Control.GetType() == typeof(BlogBrowser))
                                 {
                                     BlogBrowser bb = (BlogBrowser)DocList.TabPages[i].Control;
-                                    if (bb.Blog == BlogTree.BlogFromNode(tn2))
+                                    if (bb.Blog == BlogTree.BlogFromNode(clickedNode))
                                     {
                                         DocList.SelectedIndex = i;
-                                        if (BlogTree.IsDropNode(tn2))
+                                        if (BlogTree.IsDropNode(clickedNode))
                                         {
                                             bb.CurrentView = BlogBrowser.BlogBrowserView.Drop;
-                                            bb.SelectedDrop = BlogTree.DropFromNode(tn2);
+                                            bb.SelectedDrop = BlogTree.DropFromNode(clickedNode);
                                         }
                                         break;
                                     }

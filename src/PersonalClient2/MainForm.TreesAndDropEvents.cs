@@ -319,7 +319,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				e.Node.ImageIndex = ICON_BLOG_CLOSED;
 		}
 
-		private void TemplateEditor(object sender, System.EventArgs e)
+		private void TemplateEditor_Closed(object sender, System.EventArgs e)
 		{
 			try
 			{

@@ -118,15 +118,15 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				mc = this.MenuCmdByName("Blog","View In Browser");
 				// View In Browser is possible only when the blog has a default drop with a
 				// non-empty Url.
-				bool vvi = false;
+				bool canViewInBrowser = false;
 				if(currentBlog.DefaultDrop != null)
 				{
-					vvi = false;
-					if(currentBlog.DefaultDrop.Url != "") vvi = true;
+					canViewInBrowser = false;
+					if(currentBlog.DefaultDrop.Url != "") canViewInBrowser = true;
 				}
-				mc.Enabled = vvi;
+				mc.Enabled = canViewInBrowser;
 				mc = this.MenuCmdByName("Blog","View In External Browser");
-				mc.Enabled = vvi;
+				mc.Enabled = canViewInBrowser;
 				mc = this.MenuCmdByName("Blog","Enabled");
 				mc.Checked = currentBlog.PublishEnabled;
 				mc = this.MenuCmdByName("Blog","Primary");
@@ -285,21 +285,21 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						// Browse is enabled when any item that can be opened is selected. For the
 						// web tree, that item must be a web site node.
 						case "Browse":
-											bool attb6 = false;
-											if(this.SelectedArticle != null) attb6 = true;
-											if(this.SelectedDrop != null) attb6 = true;
-											if(this.SelectedBlog != null) attb6 = true;
+											bool canBrowse = false;
+											if(this.SelectedArticle != null) canBrowse = true;
+											if(this.SelectedDrop != null) canBrowse = true;
+											if(this.SelectedBlog != null) canBrowse = true;
 											if(this.SelectedControl == this.WebTree)
 												if(this.WebTree.SelectedNode != null)
-													if(IsWebSiteNode(this.WebTree.SelectedNode)) attb6 = true;
+													if(IsWebSiteNode(this.WebTree.SelectedNode)) canBrowse = true;
 											if(this.SelectedControl == this.RssTree)
-												if(this.RssTree.SelectedNode != null) attb6 = true;
-											tb.Enabled = attb6;
+												if(this.RssTree.SelectedNode != null) canBrowse = true;
+											tb.Enabled = canBrowse;
 											break;
 						// Synchronize is enabled as soon as one drop of the blog in the front tab
 						// supports it. The loop stops at the first such drop.
 						case "Synchronize":
-											bool attb7 = false;
+											bool canSynchronize = false;
 											if(DocList.SelectedTab != null)
 											{
 												Control selectedControl7 = DocList.SelectedTab.Control;
@@ -310,14 +310,14 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 														for(int i7=0; i7<owner.Drops.Count;i7++)
 															if(owner.Drops[i7].SupportList["Synchronize"])
 															{
-																attb7 = true;
+																canSynchronize = true;
 																break;
 															}
 													}
 											}
 											else
-												attb7 = false;
-											tb.Enabled = attb7;
+												canSynchronize = false;
+											tb.Enabled = canSynchronize;
 											break;
 						case "Refresh":
 											// Refresh applies only to blog browser and web browser

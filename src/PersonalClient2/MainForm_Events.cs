@@ -682,15 +682,15 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 		public void TogglePreviewPane()
 		{
-			MenuCommand viewHoverRows = MainMenu.MenuCommands["&View"].MenuCommands["&Preview Pane"];
-			viewHoverRows.Checked = !viewHoverRows.Checked;
-			App.UserViewSettings.DisplayPreviewPane = viewHoverRows.Checked;
+			MenuCommand viewPreviewPane = MainMenu.MenuCommands["&View"].MenuCommands["&Preview Pane"];
+			viewPreviewPane.Checked = !viewPreviewPane.Checked;
+			App.UserViewSettings.DisplayPreviewPane = viewPreviewPane.Checked;
 
 			for (int i = 0; i < DocList.TabPages.Count; i++)
 			{
 				if (DocList.TabPages[i].Control.GetType() == typeof(BlogBrowser))
 				{
-					((BlogBrowser)DocList.TabPages[i].Control).ShowPreviewPane = viewHoverRows.Checked;
+					((BlogBrowser)DocList.TabPages[i].Control).ShowPreviewPane = viewPreviewPane.Checked;
 				}
 			}
 		}
@@ -699,9 +699,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			// AutoPreview is applied by rebuilding each article list rather than by setting a
 			// property on the browser.
-			MenuCommand viewHoverRows = MainMenu.MenuCommands["&View"].MenuCommands["&AutoPreview"];
-			viewHoverRows.Checked = !viewHoverRows.Checked;
-			App.UserViewSettings.AutoPreview = viewHoverRows.Checked;
+			MenuCommand viewAutoPreview = MainMenu.MenuCommands["&View"].MenuCommands["&AutoPreview"];
+			viewAutoPreview.Checked = !viewAutoPreview.Checked;
+			App.UserViewSettings.AutoPreview = viewAutoPreview.Checked;
 
 			for (int i = 0; i < DocList.TabPages.Count; i++)
 			{
