@@ -592,7 +592,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
     /// Its tag "&lt;id&gt;__BLOG" is what BlogFromNode and SelectBlogNode look up.
     /// </summary>
     private System.Windows.Forms.TreeNode CreateBlogNode(Galvirel.Applications.PowerBlog.BlogObjects.Blog blog) {
-      System.Windows.Forms.TreeNode blogNode = new System.Windows.Forms.TreeNode(blog.Name, 61, 62);
+      System.Windows.Forms.TreeNode blogNode = new System.Windows.Forms.TreeNode(blog.Name, MainForm.ICON_BLOG_CLOSED, MainForm.ICON_BLOG_OPEN);
 
       if (blog == this.LoadedBlogs.PrimaryBlog) {
         blogNode.NodeFont = new System.Drawing.Font(this.Font, System.Drawing.FontStyle.Bold);

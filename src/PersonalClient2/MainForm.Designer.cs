@@ -508,7 +508,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			this.BlogTreeTab.Controls.Add (this.ViewDescPanel);
 			this.BlogTreeTab.ImageIndex = 14;
 			this.BlogTreeTab.ImageList = this.Images16;
-			this.BlogTreeTab.Location = new System.Drawing.Point (0, IMG_BLOG);
+			this.BlogTreeTab.Location = new System.Drawing.Point (0, 45);
 			this.BlogTreeTab.Name = "BlogTreeTab";
 			this.BlogTreeTab.Size = new System.Drawing.Size (222, 312);
 			this.BlogTreeTab.TabIndex = 3;
@@ -596,7 +596,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			this.WebTreeTab.Controls.Add (this.ViewDescPanel2);
 			this.WebTreeTab.ImageIndex = IMG_WEB;
 			this.WebTreeTab.ImageList = this.Images16;
-			this.WebTreeTab.Location = new System.Drawing.Point (0, IMG_BLOG);
+			this.WebTreeTab.Location = new System.Drawing.Point (0, 45);
 			this.WebTreeTab.Name = "WebTreeTab";
 			this.WebTreeTab.Selected = false;
 			this.WebTreeTab.Size = new System.Drawing.Size (222, 312);
@@ -631,7 +631,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			this.ViewDescPanel2.Location = new System.Drawing.Point (0, 0);
 			this.ViewDescPanel2.Name = "ViewDescPanel2";
 			this.ViewDescPanel2.Size = new System.Drawing.Size (222, 64);
-			this.ViewDescPanel2.TabIndex = IMG_WEB;
+			this.ViewDescPanel2.TabIndex = 37;
 			this.ViewDescPanel2.Resize += new System.EventHandler (this.ViewDescPanel_Resize);
 			// 
 			// cmdHideViewDesc2
@@ -680,7 +680,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			this.RssListTab.Controls.Add (this.ViewDescPanel3);
 			this.RssListTab.ImageIndex = 47;
 			this.RssListTab.ImageList = this.Images16;
-			this.RssListTab.Location = new System.Drawing.Point (0, IMG_BLOG);
+			this.RssListTab.Location = new System.Drawing.Point (0, 45);
 			this.RssListTab.Name = "RssListTab";
 			this.RssListTab.Selected = false;
 			this.RssListTab.Size = new System.Drawing.Size (222, 312);
@@ -760,7 +760,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			this.NewsgroupsTab.Controls.Add (this.ViewDescPanel4);
 			this.NewsgroupsTab.ImageIndex = 47;
 			this.NewsgroupsTab.ImageList = this.Images16;
-			this.NewsgroupsTab.Location = new System.Drawing.Point (0, IMG_BLOG);
+			this.NewsgroupsTab.Location = new System.Drawing.Point (0, 45);
 			this.NewsgroupsTab.Name = "NewsgroupsTab";
 			this.NewsgroupsTab.Selected = false;
 			this.NewsgroupsTab.Size = new System.Drawing.Size (222, 312);

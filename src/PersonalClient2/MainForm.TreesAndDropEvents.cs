@@ -364,9 +364,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				return false;
 			if (IsWebSiteFolder(node) == true)
 				return false;
-			// Site nodes are recognised by image index 37 alone. Folders are ruled out first by
+			// Site nodes are recognised by image index IMG_WEB alone. Folders are ruled out first by
 			// their tag suffix, whatever their image.
-			if (node.ImageIndex==37)
+			if (node.ImageIndex==IMG_WEB)
 				return true;
 			return false;
 		}
