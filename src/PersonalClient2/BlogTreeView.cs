@@ -171,7 +171,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
       System.Collections.ArrayList expandOnUpdateNodes = new System.Collections.ArrayList();
 
       for (int i = 0; i < LoadedBlogs.Count; ++i) {
-        Galvirel.Applications.PowerBlog.BlogObjects.Blog b = (Galvirel.Applications.PowerBlog.BlogObjects.Blog)LoadedBlogs[i];
+        Galvirel.Applications.PowerBlog.BlogObjects.Blog b = LoadedBlogs[i];
 
         // With fewer nodes than blogs, a new node is appended at position i. The tag check below
         // then sees a match, so it inserts nothing more.
@@ -212,7 +212,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
           }
 
           // check drop tree
-          bool fChanged = CheckBlogDropsNode(Nodes[i]);
+          CheckBlogDropsNode(Nodes[i]);
         }
       }
 
@@ -433,7 +433,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
       // Scan blog node for __DROPS node
       System.Windows.Forms.TreeNode blogDropsNode = null;
       for (int i = 0; i < blogNode.Nodes.Count; i++) {
-        System.Windows.Forms.TreeNode blogsDropsChild = (System.Windows.Forms.TreeNode)blogNode.Nodes[i];
+        System.Windows.Forms.TreeNode blogsDropsChild = blogNode.Nodes[i];
         // The length guard keeps Substring from throwing on the short tags of sibling nodes.
         if (blogsDropsChild.Tag.ToString().Length >= 7 && blogsDropsChild.Tag.ToString().Substring(blogsDropsChild.Tag.ToString().Length - 7) == "__DROPS") {
           blogDropsNode = blogsDropsChild;
@@ -500,7 +500,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
       // Scan blog node for __TEMPLATES node
       System.Windows.Forms.TreeNode dropTemplatesNode = null;
       for (int i = 0; i < dropNode.Nodes.Count; i++) {
-        System.Windows.Forms.TreeNode dropsChild = (System.Windows.Forms.TreeNode)dropNode.Nodes[i];
+        System.Windows.Forms.TreeNode dropsChild = dropNode.Nodes[i];
         if (dropsChild.Tag.ToString().Length >= 11 && dropsChild.Tag.ToString().Substring(dropsChild.Tag.ToString().Length - 11) == "__TEMPLATES") {
           dropTemplatesNode = dropsChild;
           break;
@@ -540,7 +540,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
       // Scan blog node for __SCRIPTS node
       System.Windows.Forms.TreeNode dropScriptsNode = null;
       for (int i = 0; i < dropNode.Nodes.Count; i++) {
-        System.Windows.Forms.TreeNode dropsChild = (System.Windows.Forms.TreeNode)dropNode.Nodes[i];
+        System.Windows.Forms.TreeNode dropsChild = dropNode.Nodes[i];
         if (dropsChild.Tag.ToString().Length >= 9 && dropsChild.Tag.ToString().Substring(dropsChild.Tag.ToString().Length - 9) == "__SCRIPTS") {
           dropScriptsNode = dropsChild;
           break;
@@ -705,15 +705,15 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
     /// </summary>
     private System.Windows.Forms.TreeNode CreateDropNode(Galvirel.Applications.PowerBlog.BlogObjects.Publishing.Drop drop) {
       int imageIndex = -1;
-      if (TypedIcons16[((object)drop).GetType()] == null) {
+      if (TypedIcons16[drop.GetType()] == null) {
         // need to add and record an image to our image list
         lock (ImageList) {
           ImageList.Images.Add(drop.Icon16);
           imageIndex = ImageList.Images.Count - 1;
         }
-        TypedIcons16.Add(((object)drop).GetType(), imageIndex);
+        TypedIcons16.Add(drop.GetType(), imageIndex);
       } else {
-        imageIndex = (int)TypedIcons16[((object)drop).GetType()];
+        imageIndex = (int)TypedIcons16[drop.GetType()];
       }
 
       System.Windows.Forms.TreeNode dropNode = new System.Windows.Forms.TreeNode(drop.Name, imageIndex, imageIndex);
@@ -775,7 +775,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2 {
     /// by the id before the suffix. For "abc__BLOG", Substring(0, 9-6) gives "abc".
     /// </summary>
     public Galvirel.Applications.PowerBlog.BlogObjects.Blog BlogFromNode(System.Windows.Forms.TreeNode node) {
-      System.Windows.Forms.TreeNode orig_node = node;
       // try to get to a blog node
       int i;
       if (!IsBlogNode(node)) {

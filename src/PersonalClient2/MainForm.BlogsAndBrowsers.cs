@@ -274,7 +274,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 							{
 							for (int j = 0; j < LoadedBlogs.Count; j++)
 							{
-								Blog b = (Blog)LoadedBlogs[j];
+								Blog b = LoadedBlogs[j];
 								if (b.Id == blog.Id) bLoadedBlog = true;
 							}
 							if (!bLoadedBlog) BlogTree.AddBlog(blog);
@@ -718,9 +718,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 					((Crownwood.Magic.Controls.TabPage)((WebBrowser)sender).Container).Title=e.NewValue;
 				}
 			}
-			catch (Exception exc)
+			catch (Exception)
 			{
-				string s = exc.Message;
 			}
 		}
 		#endregion
@@ -729,8 +728,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			// Icon.FromHandle does not take ownership of the handle from GetHicon, so disposing
 			// the Icon does not release it.
-			IntPtr _Icon = img.GetHicon();
-			return System.Drawing.Icon.FromHandle(_Icon);
+			return System.Drawing.Icon.FromHandle(img.GetHicon());
 		}
 
 		#endregion Methods

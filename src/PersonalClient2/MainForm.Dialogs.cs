@@ -191,8 +191,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			if (uDialog.Url.Trim() == "http://" ||
 				uDialog.Url.Trim() == "")
 				return false;
-			string url = uDialog.Url;
-			return AddWebSite(url);
+			return AddWebSite(uDialog.Url);
 		}
 		public bool ShowAddRssDialog()
 		{
@@ -242,7 +241,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				string _tempPath = _tempUri.AbsolutePath.Replace("/","");
 				if (_tempHost != "" && _tempPort > 0 && _tempPath != "")
 				{
-					Blog _bb = OpenNntpBlog(url, true, true);
+					OpenNntpBlog(url, true, true);
 					return true;
 				}
 				else
@@ -272,8 +271,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			NewOrOpenBlogDialog nod = new NewOrOpenBlogDialog();
 			if (nod.ShowDialog(this) == DialogResult.Cancel || nod.Cancel)
 				return false;
-			int i = (int)nod.Value;
-			if (i == 0) return ShowNewBlogDialog();
+			if (nod.Value == 0) return ShowNewBlogDialog();
 			else return ShowOpenBlogDialog();
 			}
 			catch (Exception e)
@@ -306,7 +304,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 							SelectedBlog.ImportArticles(true,Blog.ImportDuplicateIdOption.RenameExisting,_srcBlog);
 							break;
 						case 1: //BA article
-							Blog _srcBlog1 = new Blog();
 							System.Xml.XmlDocument _doc = new System.Xml.XmlDocument();
 							_doc.Load(_s);
 							System.Xml.XmlNode _srcArticleNode = _doc.SelectSingleNode("/article");
@@ -402,9 +399,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			sfd.Filter = "RSS files (*.rss)|*.rss|XML files (*.xml)|*.xml|All files (*.*)|*.*";
 			sfd.OverwritePrompt = true;
 			if (sfd.ShowDialog(this)==DialogResult.Cancel) return false;
-			XmlDocument _xml = _doc.XmlDocument;
-		
-			_xml.Save(sfd.FileName);
+			_doc.XmlDocument.Save(sfd.FileName);
 
 			MessageBox.Show(this, "Blog export to RSS 2.0 document successful.",
 				"Export Complete",
@@ -600,7 +595,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 						System.Xml.XmlDocument _doc = new System.Xml.XmlDocument();
 						_doc.Load(_destDrop);
 						XmlNode _dNode = _doc.SelectSingleNode("drop");
-						Drop _drop = blog.ImportDrop(_dNode);
+						blog.ImportDrop(_dNode);
 					}
 				}
 			}

@@ -134,7 +134,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
             {
                 // Handled stops a second listener from also prompting. It is set only when the
                 // user confirms, so a declined delete leaves the editor open.
-                if (QueryDeleteArticle(((ArticleEditor)sender).Article, (IWin32Window)(ArticleEditor)sender))
+                if (QueryDeleteArticle(((ArticleEditor)sender).Article, (ArticleEditor)sender))
                 {
                     e.Handled = true;
                     CloseArticleEditor((ArticleEditor)sender);

@@ -98,10 +98,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
         public void MainMenuDropTemplatesTemplate_Editor_Click(object sender, System.EventArgs e)
         {
             Drop d = BlogTree.DropFromNode(BlogTree.SelectedNode);
-            TemplateEditor te;
             if ((d != null))
             {
-                te = ShowTemplateEditor(d);
+                ShowTemplateEditor(d);
             }
         }
 
@@ -702,8 +701,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			// false but does not stop the remaining drops.
 			for (int i=0;i<drops.Count;i++)
 			{
-				Drop drop = drops[i];
-				if (!ExportDrop(drop))
+				if (!ExportDrop(drops[i]))
 					result = false;
 			}
 			return result;
@@ -731,7 +729,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		{
 			progress = p;
 			StatusProgressBar.Text = p.ToString();
-			((PublishQueue)App.PublishQueue).Progress = p;
+			App.PublishQueue.Progress = p;
 		}
 
 		private System.Delegate SetProgress_Delegate
@@ -745,12 +743,9 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 
 		private void PaintStatusProgressBar(System.Windows.Forms.StatusBarDrawItemEventArgs sbdevent)
 		{
-			System.Drawing.Graphics g;
-			g = sbdevent.Graphics;
-
 			// The bar is drawn just right of the first status panel, with width equal to the
 			// progress value in pixels, so a value of 100 paints a 100-pixel bar.
-			g.FillRectangle(ProgressPen.Brush, sbStatusBar.Panels[0].Width + 5, 6, progress, 12);
+			sbdevent.Graphics.FillRectangle(ProgressPen.Brush, sbStatusBar.Panels[0].Width + 5, 6, progress, 12);
 		}
 
 

@@ -199,7 +199,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			{
 				PopupMenu pm = new PopupMenu();
 				// Right-click shows the items of the View > Toolbar submenu as a popup.
-				MenuCommand mc = (MenuCommand)MenuCmdByName("View", "Toolbar");
+				MenuCommand mc = MenuCmdByName("View", "Toolbar");
 				for (int i = 0; i < mc.MenuCommands.Count; i++)
 					pm.MenuCommands.Add(mc.MenuCommands[i]);
 				Point p = ((Control)sender).PointToScreen(new Point(0, 0));
@@ -229,8 +229,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                 PopupMenu pm;
                 MenuCommand mc;
 
-                TreeNode tn1 = BlogTree.SelectedNode;
-                TreeNode clickedNode = (TreeNode)BlogTree.GetNodeAt(e.X, e.Y);
+                TreeNode clickedNode = BlogTree.GetNodeAt(e.X, e.Y);
                 // The node under the cursor becomes selected before any menu opens, so menu
                 // commands act on the clicked node. Clicking empty space selects nothing.
                 BlogTree.SelectedNode = clickedNode;
@@ -244,7 +243,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                             BlogTree.SelectedNode = clickedNode;
 
                         pm = new PopupMenu();
-                        mc = (MenuCommand)MenuCmdByName("Blog");
+                        mc = MenuCmdByName("Blog");
                         for (int i = 0; i < mc.MenuCommands.Count; i++)
                             pm.MenuCommands.Add(mc.MenuCommands[i]);
                         // Converts the control-relative mouse position to screen coordinates: an
@@ -259,7 +258,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                     {
                         // Article nodes reuse the Blog menu.
                         pm = new PopupMenu();
-                        mc = (MenuCommand)MenuCmdByName("Blog");
+                        mc = MenuCmdByName("Blog");
                         for (int i = 0; i < mc.MenuCommands.Count; i++)
                             pm.MenuCommands.Add(mc.MenuCommands[i]);
                         Point p = ((Control)sender).PointToScreen(new Point(0, 0));
@@ -273,7 +272,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                             BlogTree.SelectedNode = clickedNode;
 
                         pm = new PopupMenu();
-                        mc = (MenuCommand)MenuCmdByName("Drop");
+                        mc = MenuCmdByName("Drop");
                         for (int i = 0; i < mc.MenuCommands.Count; i++)
                             pm.MenuCommands.Add(mc.MenuCommands[i]);
                         Point p = ((Control)sender).PointToScreen(new Point(0, 0));
@@ -287,7 +286,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                             BlogTree.SelectedNode = clickedNode;
 
                         pm = new PopupMenu();
-                        mc = (MenuCommand)MenuCmdByName("Drop", "Scripts");
+                        mc = MenuCmdByName("Drop", "Scripts");
                         for (int i = 0; i < mc.MenuCommands.Count; i++)
                             pm.MenuCommands.Add(mc.MenuCommands[i]);
                         Point p = ((Control)sender).PointToScreen(new Point(0, 0));
@@ -301,7 +300,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
                             BlogTree.SelectedNode = clickedNode;
 
                         pm = new PopupMenu();
-                        mc = (MenuCommand)MenuCmdByName("Drop", "Templates");
+                        mc = MenuCmdByName("Drop", "Templates");
                         for (int i = 0; i < mc.MenuCommands.Count; i++)
                             pm.MenuCommands.Add(mc.MenuCommands[i]);
                         Point p = ((Control)sender).PointToScreen(new Point(0, 0));

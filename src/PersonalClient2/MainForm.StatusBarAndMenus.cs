@@ -285,7 +285,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				string stDateTime = DateTime.Now.ToShortDateString()+" "+DateTime.Now.ToShortTimeString();
 				if(stDateTime != DateTimePanel.Text) 
 					DateTimePanel.Text = stDateTime;
-				IconConverter conv = new IconConverter();
 				
 				string stStatus = CurrentStatus.ToString();
 				// Turns the enum name into spaced words by putting a space before each later
@@ -750,8 +749,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			Blog blog = SelectedBlog;
 			if(blog != null && blog.DefaultDrop != null)
 			{
-				Drop drop = blog.DefaultDrop;
-				ImportRemoteTemplates(drop);
+				ImportRemoteTemplates(blog.DefaultDrop);
 			}
 		}
 
@@ -814,7 +812,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				// EditorWindows list.
 				for(int i=App.EditorWindows.Count-1; i >= 0; i--)
 					if(App.EditorWindows[i].Article != null && App.EditorWindows[i].Article.OwnerBlog == blog)
-						((ArticleEditor)App.EditorWindows[i]).Close();
+						App.EditorWindows[i].Close();
 			}
 		}
 

@@ -27,11 +27,8 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 		/// </summary>
 		public void UpdateWebSiteTree()
 		{
-			ArrayList addedNodes = new ArrayList();
-
 			for (int i=0; i<WebSites.Count; i++)
 			{
-				string url=WebSites[i];
 				// Only WebSites entries at or beyond the current node count get a node. Existing
 				// nodes are neither refreshed nor removed, so this only appends sites added at the
 				// end of the collection.
@@ -39,7 +36,6 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 				{
 					TreeNode newNode = CreateWebSiteNode(WebSites[i], WebSites.GetKey(i));
 					WebTree.Nodes.Add(newNode);
-					addedNodes.Add(newNode);
 				}
 			}
 		}

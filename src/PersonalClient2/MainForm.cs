@@ -80,7 +80,7 @@ namespace Galvirel.Applications.PowerBlog.PersonalClient2
 			{
 				// With nothing explicitly selected, the blog tree counts as the selected control,
 				// so assigning null falls back to BlogTree.
-				return ctrlSelectedControl != null ? ctrlSelectedControl : BlogTree as Control;
+				return ctrlSelectedControl != null ? ctrlSelectedControl : BlogTree;
 			}
 			set
 			{
